@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.IO;
+using belmelio.logic.Model.ModelView;
+using belmelio.utils.Converters;
+
+namespace belmelio.logic.Managing.Messages
+{
+public class AppsListMessage : Message
+{
+
+    public List<AppModel> AppModelArray {
+			get;
+            set;
+        }
+
+				public int? Status;
+				
+				public string Path;
+				
+				public string Name;
+				
+				public int? Category;
+				
+				public bool Update;
+				
+				public int Id;
+		
+		
+
+		public AppsListMessage(Stream stream, IBinaryConverter converter)
+			: base(stream, converter) {}
+
+		public AppsListMessage(ActionTypes actionType, Direction direction)
+			: base(actionType, direction)
+			{
+
+			}
+
+		public override void LoadFromStream(Stream stream, IBinaryConverter converter)
+		{
+			base.LoadFromStream(stream, converter);
+			switch (ActionType)
+			{
+			case ActionTypes.Select:
+				
+					short num = converter.GetShort(stream);
+					AppModelArray = new List<AppModel>();
+					if (num > -1)
+					{
+						Update = (num == 0 ? false : true);
+						int num1 = converter.GetInt(stream);
+						for (int i = 0; i < num1; i++)
+						{
+							AppModelArray.Add(AppModel.Create(stream, converter));
+						}
+					}
+					break;
+				
+			case ActionTypes.Insert:
+					
+					Id = converter.GetInt(stream);
+					
+					Path = converter.GetString(stream);
+				
+					Name = converter.GetString(stream);
+				
+					break;
+				
+			case ActionTypes.Update:
+					
+					Id = converter.GetInt(stream);
+					
+					Path = converter.GetString(stream);
+					
+					Status = converter.GetInt(stream);
+					
+					Category = converter.GetInt(stream);
+					
+					break;
+				
+			case ActionTypes.Delete:
+					
+					Id = converter.GetInt(stream);
+					
+					Path = converter.GetString(stream);
+					
+					break;
+				
+			default:
+				break;
+			}
+		}
+
+		public override MessageTypes MessageType {
+
+            get {
+				return MessageTypes.Applications;
+			}
+		}
+}
+}

@@ -1,0 +1,9 @@
+namespace belmelio.logic.Managing.Messages
+{
+public class ErrorMessage
+{
+  public ErrorMessage()
+  {
+  }
+}
+}

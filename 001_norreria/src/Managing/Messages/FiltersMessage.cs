@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.IO;
+using belmelio.logic.Model.ModelView;
+using belmelio.utils.Converters;
+
+namespace belmelio.logic.Managing.Messages
+{
+public class FiltersMessage : Message
+{
+			public bool ToggleStatus;
+            public int FilterID = -(1 * 1);
+			
+            public List<FilterModel> FilterModelArray;
+            public bool UpdateView;
+			
+			public FilterModelParts Parts;
+			
+			public bool UpdateAction;
+			public override void LoadFromStream(Stream stream, IBinaryConverter converter)
+			{
+				base.LoadFromStream(stream, converter);
+				if (base.ActionType == ActionTypes.Update)
+				{
+					this.FilterID = converter.GetInt(stream);
+					short num = converter.GetShort(stream);
+					if (num == 0)
+					{
+						this.ToggleStatus = false;
+						return;
+					}
+					this.ToggleStatus = true;
+					return;
+				}
+				if (base.ActionType == ActionTypes.Service)
+				{
+					short num1 = converter.GetShort(stream);
+					this.UpdateAction = (num1 == 0 ? false : true);
+					return;
+				}
+				if (base.ActionType == ActionTypes.Select)
+				{
+					int num2 = converter.GetInt(stream);
+					this.FilterModelArray = new List<FilterModel>();
+					if (num2 > -1)
+					{
+						this.Parts = (FilterModelParts)num2;
+						short num3 = converter.GetShort(stream);
+						this.UpdateAction = (num3 == 0 ? false : true);
+						num3 = converter.GetShort(stream);
+						this.UpdateView = (num3 == 0 ? false : true);
+						int i = converter.GetInt(stream);
+						for (int j = 0; j < i; j++)
+						{
+							this.FilterModelArray.Add(FilterModel.Create(stream, converter, this.Parts));
+						}
+					}
+				}
+			}
+			public override void SaveToStream(Stream stream, IBinaryConverter converter)
+			{
+				base.SaveToStream(stream, converter);
+				if (base.ActionType == ActionTypes.Update)
+				{
+					converter.PutInt(stream, this.FilterID);
+					converter.PutShort(stream, (short)(this.ToggleStatus == true ? 1 : 0));
+					return;
+				}
+				if (base.ActionType == ActionTypes.Service)
+				{
+					converter.PutShort(stream, (short)(this.UpdateAction == true ? 1 : 0));
+					return;
+				}
+				if (base.ActionType == ActionTypes.Select)
+				{
+					converter.PutShort(stream, (short)this.Parts);
+					converter.PutShort(stream, (short)(this.UpdateView == true ? 1 : 0));
+				}
+			}
+
+
+		public FiltersMessage(Stream stream, IBinaryConverter converter)
+			: base(stream, converter) {}
+
+		public FiltersMessage(ActionTypes actionType, Direction direction)
+			: base(actionType, direction)
+			{
+
+			}
+
+		public FiltersMessage(bool updateView, FilterModelParts parts)
+			: base(ActionTypes.Select, Direction.Request) 
+			{
+				this.UpdateView = updateView;
+				this.Parts = parts;
+			}
+
+		public FiltersMessage(List<FilterModel> filterModelArray, FilterModelParts parts)
+			: base(ActionTypes.Select, Direction.Request) 
+			{
+				this.FilterModelArray = filterModelArray;
+				this.UpdateView = true;
+				this.Parts = parts;
+			}
+
+		public FiltersMessage(bool updateAction)
+			: base(ActionTypes.Service, Direction.Request) 
+			{
+				this.UpdateAction = updateAction;
+			}
+
+		public override MessageTypes MessageType {
+			get {
+				return MessageTypes.Filters;
+			}
+		}
+}
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows;
+using norreria.Logic;
+using norreria.View.Windows;
+using Newtonsoft.Json;
+
+namespace norreria.Updating
+{
+    class AppUpdater
+    {
+        private static WinAppUpdate _updateWindow;
+
+        private static WinUpdateTrayPopup _trayPopup;
+
+        private static bool check_new_version(string file_version, string json_version)
+        {
+            try
+            {
+                // Then compare the two
+                Version jv = new Version(json_version);
+                Version fv = new Version(file_version);
+                if (jv > fv)
+                {
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+            return false;
+        }
+
+        public static bool Check()
+        {
+            try
+            {
+                if (File.Exists(Constants.UpdateDataFilePath))
+                {
+                    belmelio.logic.Update.ApplicationUpdateDTO appdta = GetApplicationData(Constants.UpdateDataFilePath);
+                    if (appdta != null)
+                    {
+                        if (appdta.version == belmelio.settings.GlobalSettings.getInstance().getNorreriaVersion() || !check_new_version(belmelio.settings.GlobalSettings.getInstance().getNorreriaVersion(), appdta.version))
+                        {
+                            return false;
+                        }
+                    }
+                }
+                return File.Exists(Constants.UpdateFilePath);
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        private static belmelio.logic.Update.ApplicationUpdateDTO GetApplicationData(string filePath)
+        {
+            try
+            {
+                if (File.Exists(filePath))
+                {
+                    using (FileStream fileStreamData = File.OpenRead(filePath))
+                    {
+                        using (StreamReader sr = new StreamReader(fileStreamData))
+                        {
+                            return JsonConvert.DeserializeObject<belmelio.logic.Update.ApplicationUpdateDTO>(sr.ReadToEnd());
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return null;
+        }
+
+        public static bool? Notify()
+        {
+            bool? result = false;
+            try
+            {
+                belmelio.logic.Update.ApplicationUpdateDTO ud = GetUpdateData(Constants.UpdateDataFilePath);
+                if (Application.Current.MainWindow.IsVisible)
+                {
+                    if (_updateWindow == null && !norreria.MainWindow.IsWindowOpen<WinAppUpdate>(""))
+                    {
+                        WinAppUpdate winUpdate = new WinAppUpdate(ud.ReleaseNotes, false);
+                        winUpdate.Owner = Application.Current.MainWindow;
+                        _updateWindow = winUpdate;
+                        result = _updateWindow.ShowDialog();
+                    }
+                }
+                else if (_trayPopup == null && !norreria.MainWindow.IsWindowOpen<WinUpdateTrayPopup>(""))
+                {
+                    WinUpdateTrayPopup winPop = new WinUpdateTrayPopup(ud.ReleaseNotes, ud.version);
+                    winPop.ShowActivated = false;
+                    _trayPopup = winPop;
+                    _trayPopup.Show();
+                    result = _trayPopup.result;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return result;
+        }
+
+        private static belmelio.logic.Update.ApplicationUpdateDTO GetUpdateData(string filePath)
+        {
+            try
+            {
+                using (FileStream fileStreamData = File.OpenRead(filePath))
+                {
+                    using (StreamReader sr = new StreamReader(fileStreamData))
+                    {
+                        return JsonConvert.DeserializeObject<belmelio.logic.Update.ApplicationUpdateDTO>(sr.ReadToEnd());
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        public static void Start()
+        {
+            if (!Check())
+            {
+                return;
+            }
+            try
+            {
+                RunAsAdmin(Constants.UpdateFilePath);
+                Application.Current.Dispatcher.Invoke(new Action(delegate
+                {
+                    Application.Current.Shutdown();
+                    Environment.Exit(0);
+                }
+                ));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        private static void RunAsAdmin(string processedFile)
+        {
+            Process process = new Process();
+            process.StartInfo.Verb = Resource.updateHandlerVerb;
+            process.StartInfo.Arguments = Resource.updateHandlerArgs;
+            process.StartInfo.UseShellExecute = true;
+            process.StartInfo.FileName = processedFile;
+            process.Start();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace norreria.Logic
+{
+    public interface IStatisticHolder
+    {
+        void UpdateStatistics(Boolean sendRequest = true);
+    }
+}

@@ -1,0 +1,7 @@
+namespace norreria.View.Utils
+{
+    public enum tpos
+    {
+        top, left, bottom, right
+    }
+}
