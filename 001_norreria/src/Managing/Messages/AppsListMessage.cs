@@ -91,6 +91,35 @@ public class AppsListMessage : Message
 			}
 		}
 
+		public override void SaveToStream(Stream stream, IBinaryConverter converter)
+		{
+			base.SaveToStream(stream, converter);
+			switch (ActionType)
+			{
+			case ActionTypes.Insert:
+					converter.PutInt(stream, Id);
+					converter.PutString(stream, Path);
+					converter.PutString(stream, Name);
+					break;
+
+			case ActionTypes.Update:
+					// -2 leaves the status or the category as it is
+					converter.PutInt(stream, Id);
+					converter.PutString(stream, Path);
+					converter.PutInt(stream, Status ?? -2);
+					converter.PutInt(stream, Category ?? -2);
+					break;
+
+			case ActionTypes.Delete:
+					converter.PutInt(stream, Id);
+					converter.PutString(stream, Path);
+					break;
+
+			default:
+				break;
+			}
+		}
+
 		public override MessageTypes MessageType {
 
             get {

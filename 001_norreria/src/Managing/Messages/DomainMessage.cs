@@ -67,5 +67,19 @@ public class DomainMessage : Message
 				}
 			}
 		}
+
+		public override void SaveToStream(Stream stream, IBinaryConverter converter)
+		{
+			base.SaveToStream(stream, converter);
+			if (this.DomainModelArray != null)
+			{
+				converter.PutShort(stream, (short)(this.Update ? 1 : 0));
+				converter.PutInt(stream, this.DomainModelArray.Count);
+				foreach (DomainModel model in this.DomainModelArray)
+				{
+					model.WriteToConverter(stream, converter);
+				}
+			}
+		}
 }
 }

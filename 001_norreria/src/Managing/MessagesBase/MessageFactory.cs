@@ -1,5 +1,6 @@
 using belmelio.logic.Managing.Messages;
 using belmelio.utils.Converters;
+using norreria.gui.Managing.Messages;
 
 namespace belmelio.logic.Managing.MessagesBase {
 public class MessageFactory {

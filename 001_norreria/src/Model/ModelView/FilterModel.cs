@@ -11,6 +11,11 @@ namespace belmelio.logic.Model.ModelView
 
 public class FilterModelEqualityComparer : IEqualityComparer<FilterModel>
     {
+        public bool Equals(FilterModel x, FilterModel y)
+        {
+            return x.ID == y.ID;
+        }
+
         public int GetHashCode(FilterModel obj)
         {
             return obj.ID;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using utils;
 
 namespace belmelio.utils.Converters {
     public partial class BinaryConverter : IBinaryConverter {
@@ -109,6 +108,11 @@ namespace belmelio.utils.Converters {
             if(buf == null) return -1;
             var val = BitConverter.ToInt32( buf, 0 );
             return val;
+        }
+        public void PutNullInt( Stream stream, int? val ) {
+            PutBool( stream, val.HasValue );
+            if(val.HasValue)
+                PutInt( stream, val.Value );
         }
         public int? GetNullInt( Stream stream ) {
             bool ok = GetBool( stream );
@@ -257,6 +261,15 @@ namespace belmelio.utils.Converters {
             else
                 PutByte( stream, (byte) 0 );
         }
+        public string GetStringASCII_ByteLen( Stream stream ) {
+            int len = GetByte( stream );
+            if(len == 0)
+                return null;
+            if(len == 1)
+                return string.Empty;
+            var buf = ReadArray( stream, len - 1 );
+            return Encoding.ASCII.GetString( buf, 0, len - 1 );
+        }
         //---------------------------------
         public void PutLongString( Stream stream, string val ) {
             if(val == null) {
@@ -300,13 +313,24 @@ namespace belmelio.utils.Converters {
             return val1;
         }
         //---------------------------------
+        public void PutDateTime( Stream stream, DateTime val ) {
+            PutLong( stream, val.Ticks );
+        }
         public DateTime GetDateTime(Stream stream) {
             return new DateTime(this.GetLong(stream));
+        }
+        public void PutNullDate( Stream stream, DateTime? fromDate ) {
+            PutBool( stream, fromDate.HasValue );
+            if(fromDate.HasValue)
+                PutDateTimeCorrect( stream, fromDate.Value );
         }
         public DateTime? GetNullDate( Stream stream ) {
             bool ok = GetBool( stream );
             if(!ok) return null;
             return GetDateTimeCorrect( stream );
+        }
+        public void PutDateTimeCorrect( Stream stream, DateTime val ) {
+            PutLong( stream, val.ToBinary() );
         }
         public DateTime GetDateTimeCorrect( Stream stream ) {
             var val = GetLong( stream );

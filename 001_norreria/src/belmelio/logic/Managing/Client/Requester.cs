@@ -1,5 +1,4 @@
 using belmelio.logic.Managing.Messages;
-using belmelio.logic.Managing.Services;
 using belmelio.settings;
 using System.Net;
 using System.Net.Sockets;

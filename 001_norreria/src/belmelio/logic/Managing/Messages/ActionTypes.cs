@@ -27,5 +27,11 @@ namespace belmelio.logic.Managing.Messages
         Error = 5,
         Service = 6,
         Clear = 7,    
+        Refresh = 8,
+
+        /// <summary>
+        /// filter status toggle: an update of the filter's Active flag
+        /// </summary>
+        toggleStatus = Update,
     }
 }

@@ -26,6 +26,14 @@ namespace belmelio.logic.Model.Enums
         AutoStartAfterReboot = 13,
         FilteringCertificateEv = 14,
         InjectControlFirstStart = 15,
-        InjectControl = 16
+        InjectControl = 16,
+
+        Http = 17,
+        BlockedTrafficGrid = 18,
+
+        // statistics kinds read under the names of the settings they belong to
+        AllTraffic = AdLocker,
+        AllTrafModel = Safebrowsing,
+        AcceptedUrlGrid = Http
     }
 }

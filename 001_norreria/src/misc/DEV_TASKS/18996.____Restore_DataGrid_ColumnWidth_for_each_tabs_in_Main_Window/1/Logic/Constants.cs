@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows;
 using Microsoft.Win32;
 using V;
-using Color = norreria.Gui.Helpers.Color;
 
 namespace norreria.Logic
 {
