@@ -1,50 +1,47 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading;
-using Xunit;
 using belmelio.logic.Managing;
+using Xunit;
 
 namespace Norreria.Tests
 {
     /// <summary>
-    /// An IAnswerListener that records what the controllers hand back.
+    /// An IAnswerListener that records what the controllers hand back, in order.
+    /// An empty response or a timeout is recorded as null.
     /// </summary>
     class Listener : IAnswerListener
     {
-        private readonly List<EventArgs> answers = new List<EventArgs>();
-        private readonly SemaphoreSlim signal = new SemaphoreSlim(0);
+        private readonly BlockingCollection<EventArgs> answers = new BlockingCollection<EventArgs>();
         public int EmptyResponses;
 
         public void onAnswer(EventArgs args)
         {
-            lock (answers) answers.Add(args);
-            signal.Release();
+            answers.Add(args);
         }
 
         public void onEmptyResponse()
         {
             Interlocked.Increment(ref EmptyResponses);
-            signal.Release();
+            answers.Add(null);
         }
 
         public void onTimeout()
         {
-            signal.Release();
+            answers.Add(null);
         }
 
-        /// <summary>Waits for the next callback and returns the answer it carried (null for an empty response).</summary>
+        /// <summary>Waits for the next callback and returns what it carried.</summary>
         public EventArgs Next()
         {
-            if (!signal.Wait(TimeSpan.FromSeconds(20)))
+            if (!answers.TryTake(out var args, TimeSpan.FromSeconds(20)))
                 throw new TimeoutException("no answer from the controller");
-            lock (answers) return answers.Count > 0 ? answers[answers.Count - 1] : null;
+            return args;
         }
 
         public T Next<T>() where T : EventArgs
         {
-            var args = Next();
-            Assert.IsType<T>(args);
-            return (T)args;
+            return Assert.IsType<T>(Next());
         }
     }
 }
