@@ -79,6 +79,23 @@ namespace Uninstaller
             }            
         }
 
+        private void DeleteShortcuts()
+        {
+            var links = new[]
+            {
+                Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
+                Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory),
+                Environment.GetFolderPath(Environment.SpecialFolder.Programs),
+                Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms)
+            };
+            foreach (var folder in links)
+            {
+                var link = System.IO.Path.Combine(folder, InstallerSettings.NorreriaDesktopLNK);
+                if (File.Exists(link))
+                    File.Delete(link);
+            }
+        }
+
         private bool StopDrivers()
         {
             bool driverStatus = false;

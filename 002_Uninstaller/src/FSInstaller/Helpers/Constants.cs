@@ -16,6 +16,7 @@ namespace Setup.Configuration
         public static readonly string DriverName = "seltevia_apu";
         public static readonly string GUID = "{D76996CC-2D79-4F82-94B2-CEF3D08EA277}";
         public static readonly string DriverExtension = ".sys";
+        public static readonly string DRIVER_NAME = DriverName + DriverExtension;
         public static readonly string NorreriaRootFolderName = $@"{Env.GetFolderPath(Env.SpecialFolder.ProgramFiles)}\{CompanyName}\{ProductName}";
         public static readonly string MSI_FILE_NAME = "PcaInstaller.msi";
         public static readonly string ServiceFileName = "PcaService.exe";

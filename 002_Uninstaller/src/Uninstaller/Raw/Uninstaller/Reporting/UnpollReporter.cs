@@ -6,7 +6,8 @@ using Microsoft.Win32;
 
 namespace Reporting {
     partial class UnpollReporter {
-        static readonly string TO_SUBSCRIBE = "https://vendor.example/api/unpoll.php?";
+        // NORRERIA_VENDOR_URL points the report at another site (the stand-in of stubs/VendorSite)
+        static readonly string TO_SUBSCRIBE = (Environment.GetEnvironmentVariable("NORRERIA_VENDOR_URL") ?? "https://vendor.example") + "/api/unpoll.php?";
         static readonly string DATA_PATTERN = "up={0}&mes={1}&uid={2}";
         static readonly string ADDITIONAL_PART = "additional=";
 
@@ -22,7 +23,7 @@ namespace Reporting {
         internal static void SendUnpollReport(int i, String s) {
             try {
                 var message = Uri.EscapeDataString(s);
-                var additional = Uri.EscapeDataString(cz());
+                var additional = Uri.EscapeDataString(ReadReferralId());
                 var webRequest =
                         WebRequest.Create(
                             TO_SUBSCRIBE + ADDITIONAL_PART + EncodeQuery(String.Format(DATA_PATTERN, i, message, additional)));

@@ -8,6 +8,11 @@ namespace Reporting {
         static readonly int iterationMD5;
         static readonly byte[] salt = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
+        // with no MD5 rounds the DES key is the password's bytes: eight at most
+        static string df() {
+            return "N0rr3r1a";
+        }
+
         public static string decryptData(string cipherText) {
             if (string.IsNullOrEmpty(cipherText))
                 throw new ArgumentException("Illegal argument");

@@ -29,6 +29,16 @@ namespace Uninstaller.Logic.DriverLoader {
         private static readonly string baseLogFile = Path.Combine(Path.GetTempPath(), "d_loader.dev");
 
         /// <summary>
+        /// Stops the driver and deletes its service. True when the service is gone.
+        /// </summary>
+        public static bool StopDriver() {
+            int stopped = cmdStopDriverService();
+            int deleted = cmdDeleteDriverService();
+            logMessage("Driver stop: " + stopped + ", delete: " + deleted);
+            return deleted == 0;
+        }
+
+        /// <summary>
         /// Creates a service in the system for this driver.
         /// </summary>
         public static int cmdCreateDriverService() {
