@@ -1,7 +1,7 @@
 using System.ServiceProcess;
 using System.Threading;
 using System.Windows;
-using norreria.Gui.Main;
+using j = norreria.Updating.AppUpdater;
 using Newtonsoft.Json;
 
 namespace V
@@ -9,7 +9,7 @@ namespace V
     class AppUpdateChecker
     {
         private static System.Threading.Timer timer;
-        private static readonly double checkInterval;
+        private static readonly double checkInterval = System.TimeSpan.FromHours(norreria.Logic.Constants.NotifyAppUpdateHoursTimeout).TotalMilliseconds;
         private static bool isRunning;
 
         /// <summary>

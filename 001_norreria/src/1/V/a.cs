@@ -3,7 +3,7 @@ using belmelio.logic.Model.Enums;
 
 namespace V
 {
-    class ResourceStrings
+    class a
     {
         /// <summary>
         /// Получить строковое значение по идентификатору из словоря ресурсов

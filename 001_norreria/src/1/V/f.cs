@@ -4,7 +4,7 @@ using System.ServiceProcess;
 
 namespace V
 {
-    class ServiceHelper
+    class f
     {
         private static object syncRoot = new object();
         private static string serviceName = ci.bds();
@@ -35,8 +35,18 @@ namespace V
             return ServiceController.GetServices().Any(x => x.ServiceName.Equals(serviceName));
         }
 
+        /// <summary>
+        /// Статус сервиса; присвоение Running запускает сервис.
+        /// </summary>
         public static ServiceControllerStatus? WindowsServiceStatus
         {
+            set
+            {
+                if (value == ServiceControllerStatus.Running)
+                {
+                    serviceController.Start();
+                }
+            }
             get
             {
                 lock (syncRoot)
@@ -56,6 +66,14 @@ namespace V
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Текст статуса сервиса для заголовка окна
+        /// </summary>
+        public static string WinServiceControllerStatusStr(ServiceControllerStatus? status)
+        {
+            return status.HasValue ? status.Value.ToString() : string.Empty;
         }
 
         /// <summary>

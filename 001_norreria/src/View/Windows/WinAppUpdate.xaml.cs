@@ -59,8 +59,8 @@ namespace norreria.View.Windows
             this.DialogResult = true;
             Task.Run(() =>
             {
-                NorreRiaBGWorker.UpdateWorker.Stop();
-                NorreRiaBGWorker.WorkWorker.Start();
+                V.AppUpdateChecker.Stop();
+                norreria.Updating.AppUpdater.Start();
             });
         }
 
@@ -72,7 +72,7 @@ namespace norreria.View.Windows
             this.DialogResult = false;
             Task.Run(() =>
             {
-                NorreRiaBGWorker.UpdateWorker.Stop();
+                V.AppUpdateChecker.Stop();
             });
         }
     }

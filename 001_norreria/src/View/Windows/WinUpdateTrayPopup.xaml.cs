@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using norreria.View.Utils;
+using UpdateChecker = V.AppUpdateChecker;
 
 namespace norreria.View.Windows {
     /// <summary>

@@ -10,59 +10,58 @@ namespace norreria.View.Elements
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media.Imaging;
-    using norreria.Class;
-    using norreria.Properties;
+    using Common = V.a;
     using V;
 
     public partial class AppSettingControl : UserControl
     {
         public static readonly DependencyProperty AppIdProperty = DependencyProperty.Register(
-          global::V.Template.bjk(),
+          global::V.ci.bjk(),
           typeof(int),
           typeof(AppSettingControl),
           new PropertyMetadata(0, OnIDPropertyChanged));
         public static readonly DependencyProperty AppNameProperty = DependencyProperty.Register(
-          global::V.Template.bjl(),
+          global::V.ci.bjl(),
           typeof(string),
           typeof(AppSettingControl),
-          new PropertyMetadata(global::V.Template.bjm(), OnNameChanged));
+          new PropertyMetadata(global::V.ci.bjm(), OnNameChanged));
         public static readonly DependencyProperty AppStatusStringProperty = DependencyProperty.Register(
-          global::V.Template.bjn(),
+          global::V.ci.bjn(),
           typeof(string),
           typeof(AppSettingControl),
-          new PropertyMetadata(global::V.Template.bjo(), OnStatusStringChanged));
+          new PropertyMetadata(global::V.ci.bjo(), OnStatusStringChanged));
         public static readonly DependencyProperty AppStatusProperty = DependencyProperty.Register(
-          global::V.Template.bjp(),
+          global::V.ci.bjp(),
           typeof(int),
           typeof(AppSettingControl),
           new PropertyMetadata(-1, OnStatusChanged));
         public static readonly DependencyProperty AppCanFilterProperty = DependencyProperty.Register(
-          global::V.Template.bjq(),
+          global::V.ci.bjq(),
           typeof(bool),
           typeof(AppSettingControl),
           new PropertyMetadata(false));
         public static readonly DependencyProperty AppExePathProperty = DependencyProperty.Register(
-          global::V.Template.bjr(),
+          global::V.ci.bjr(),
           typeof(string),
           typeof(AppSettingControl),
           new PropertyMetadata("", OnPathChanged));
         public static readonly DependencyProperty AppIsNewProperty = DependencyProperty.Register(
-          global::V.Template.bjs(),
+          global::V.ci.bjs(),
           typeof(string),
           typeof(AppSettingControl),
-          new PropertyMetadata(global::V.Template.bjt(), OnIsNewChanged));
+          new PropertyMetadata(global::V.ci.bjt(), OnIsNewChanged));
         public static readonly DependencyProperty AppIsCustomProperty = DependencyProperty.Register(
-          global::V.Template.bju(),
+          global::V.ci.bju(),
           typeof(bool),
           typeof(AppSettingControl),
           new PropertyMetadata(false, OnIsCustomChanged));
         public static readonly DependencyProperty AppIsBorderBoxProperty = DependencyProperty.Register(
-      global::V.Template.bjv(),
+      global::V.ci.bjv(),
       typeof(bool),
       typeof(AppSettingControl),
       new PropertyMetadata(false, OnIsBorderBoxChanged));
         public static readonly DependencyProperty DeleteAppProperty = DependencyProperty.Register(
-          global::V.Template.bjw(),
+          global::V.ci.bjw(),
           typeof(bool),
           typeof(AppsNameSettingControl),
           new PropertyMetadata(false, DeleteAppStatus));
@@ -216,7 +215,7 @@ namespace norreria.View.Elements
 
         private void RemoveApp_Click(object sender, RoutedEventArgs e)
         {
-            ContextMenu cm = this.FindResource(global::V.Template.bjy()) as ContextMenu;
+            ContextMenu cm = this.FindResource(global::V.ci.bjy()) as ContextMenu;
             if (cm == null)
             {
                 return;

@@ -11,6 +11,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
+using Service = V.f;
+using Translator = V.a;
 
 namespace norreria.View.Elements
 {

@@ -64,7 +64,7 @@ namespace norreria.View.CustomViews
                 NorreriaActivationSettings = Constants.GetNorreriaActivationSettings();
                 if (NorreriaActivationSettings == null)
                 {
-                    if (AppCommonVals.CurValues.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) && V != EventOnPage.VIEW_ACTIVATION )
+                    if (global::V.f.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) && V != EventOnPage.VIEW_ACTIVATION )
                     {
                         V = EventOnPage.VIEW_ACTIVATION;
                         ManagingControllersLocator.Instance.GlobalSettingsController.QueryVersionAndDate(this);
@@ -200,7 +200,7 @@ namespace norreria.View.CustomViews
 
             V = EventOnPage.NONE;
 
-            var ServiceStatus = AppCommonVals.CurValues.WindowsServiceStatus;
+            var ServiceStatus = global::V.f.WindowsServiceStatus;
             if ( ServiceStatus.Equals(ServiceControllerStatus.Stopped) ||  
                               ServiceStatus.Equals(ServiceControllerStatus.Paused))
             {

@@ -16,7 +16,7 @@ using belmelio.logic.Managing.Constants;
 using belmelio.logic.Managing.Controllers;
 using belmelio.logic.Managing.Locator;
 using belmelio.logic.Managing.ManagingEventArgs;
-using belmelio.logic.Model.ModelObject;
+using SystemCheckController = V.f;
 using belmelio.logic.Model.ModelView;
 using System.ServiceProcess;
 using Newtonsoft.Json;

@@ -20,7 +20,7 @@ namespace norreria.Logic
         {
             if (!TEST_VERSION)
             {
-                return urlActions;
+                return OnVendorSite(urlActions);
             }
 
             return testUrlActions;
@@ -184,7 +184,7 @@ namespace norreria.Logic
             string result = "";
 
             using (RegistryKey hklm = Registry.LocalMachine)
-            using (RegistryKey software = hklm.OpenSubKey(SOFTWARE_REG_KEY))
+            using (RegistryKey software = hklm?.OpenSubKey(SOFTWARE_REG_KEY))
             {
                 if (software != null)
                 {
