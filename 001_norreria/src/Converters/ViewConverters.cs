@@ -14,6 +14,17 @@ namespace belmelio.utils.Converters
             return string.Format(V.ci.bom(), bytes / Math.Pow(unit, exp), suffix);
         }
 
+        /// <summary>
+        /// The size and its unit apart: "1.5" and "MB".
+        /// </summary>
+        public static void FormatBytesToViewString(long bytes, out string size, out string postfix)
+        {
+            var text = FormatBytesToViewString(bytes);
+            var space = text.LastIndexOf(' ');
+            size = text.Substring(0, space);
+            postfix = text.Substring(space + 1);
+        }
+
         public static string FormatByteCount2(long bytes)
         {
             var unit = 1024;

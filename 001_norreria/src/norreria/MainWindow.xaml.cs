@@ -20,7 +20,7 @@ using norreria.View.CustomToolViews;
 using System.Windows.Threading;
 using norreria.View.Windows;
 using System.Windows.Input;
-using Hardcodet.Wpf.TaskbarNotification;
+using Locator = belmelio.logic.Managing.Locator;
 using System.Windows.Media;
 using norreria.View.Utils;
 using System.ComponentModel;
@@ -831,6 +831,39 @@ namespace norreria
 				result.EndInit();
 				result.Freeze();
 				return result;
+			}
+		}
+
+		/// <summary>
+		/// The activation request: the key of the licence file, empty for the free activation, and the screen size.
+		/// </summary>
+		/// <param name="periodic">true for the repeated check of a running app; otherwise the answer is awaited.</param>
+		public void ReqA(bool periodic)
+		{
+			if (!periodic)
+			{
+				_serverAPIResponseCode = -1;
+			}
+
+			var key = belmelio.settings.GlobalSettings.getInstance().GetLicense();
+			Locator.ManagingControllersLocator.Instance.ActivationController.QueryActivation(this,
+				string.IsNullOrEmpty(key) ? string.Empty : key.Trim(),
+				(int)SystemParameters.PrimaryScreenWidth, (int)SystemParameters.PrimaryScreenHeight);
+		}
+
+		/// <summary>
+		/// The window as it is drawn now, as a bitmap.
+		/// </summary>
+		private System.Drawing.Bitmap renderToBmp()
+		{
+			var target = new RenderTargetBitmap((int)ActualWidth, (int)ActualHeight, 96, 96, PixelFormats.Pbgra32);
+			target.Render(this);
+			var encoder = new BmpBitmapEncoder();
+			encoder.Frames.Add(BitmapFrame.Create(target));
+			using (var stream = new System.IO.MemoryStream())
+			{
+				encoder.Save(stream);
+				return new System.Drawing.Bitmap(new System.Drawing.Bitmap(stream));
 			}
 		}
 

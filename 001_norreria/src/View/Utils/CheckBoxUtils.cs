@@ -25,6 +25,23 @@ namespace norreria.View.Utils {
             return cb != null ? cb.IsEnabled : (bool?)null;
         }
 
+        /// <summary>
+        /// Enables or disables the check box (disabled while its change waits for the service).
+        /// </summary>
+        public static void ToggleCheckBox(object sender, bool enabled) {
+            CheckBox cb = sender as CheckBox;
+            if (cb != null) {
+                cb.IsEnabled = enabled;
+            }
+        }
+
+        /// <summary>
+        /// Checks an unchecked check box and unchecks a checked one.
+        /// </summary>
+        public static void ToggleCheckBox(CheckBox cb) {
+            cb.IsChecked = cb.IsChecked != true;
+        }
+
         public static int GetNext3State(int current, bool canFilter) {
             switch (current)
             {

@@ -23,6 +23,7 @@ using Task = System.Threading.Tasks.Task;
 using DataTable = System.Data.DataTable;
 using Border = System.Windows.Controls.Border;
 using MenuItem = System.Windows.Controls.MenuItem;
+using Range = Microsoft.Office.Interop.Excel.Range;
 
 namespace norreria.View.CustomViews
 {
@@ -71,6 +72,33 @@ namespace norreria.View.CustomViews
 
             _statisticData.ValueTabDB = null;
             m_statisticsPageEvent = EventOnPage.UPDATES;
+            Rows.CollectionChanged += FilteringStatisticsBlockedListCollectionChanged;
+        }
+
+        /// <summary>
+        ///     Запрос статистики и перестроение таблицы, когда пришли новые строки
+        /// </summary>
+        public void UpdateStatistics(bool sendRequest = true)
+        {
+            SendQueryStatisticsFiltering(sendRequest);
+
+            var received = _statisticData.ValueTabDB;
+            if (received == null || m_statistics_lines_count >= 0)
+            {
+                return;
+            }
+
+            m_received_lines_count = received.Count;
+            m_statistics_lines_count = received.Count;
+            Dispatcher.Invoke(() =>
+            {
+                Rows.Clear();
+                foreach (var row in received)
+                {
+                    Rows.Add(ClassTable.From(row));
+                }
+                SetRowsFilter();
+            });
         }
 
         /// <summary>

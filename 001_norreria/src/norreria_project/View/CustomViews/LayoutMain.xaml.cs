@@ -56,7 +56,7 @@ namespace norreria.View.CustomViews
             Window win = Application.Current.MainWindow;
             if (win is MainWindow)
             {
-                if( !((win as MainWindow).MainContentGrid.Children[0] is LayoutActivating) )
+                if( !((win as MainWindow).LayoutChildrenOnMainGrid.Children[0] is LayoutActivating) )
                 {
                     ManagingControllersLocator.Instance.GlobalSettingsController.QueryLoadSettings(this);                    
                 }
@@ -263,6 +263,29 @@ namespace norreria.View.CustomViews
             }
         }
 
+        public void onEmptyResponse()
+        {
+            OnChangeFailure();
+        }
+
+        public void onTimeout()
+        {
+            OnChangeFailure();
+        }
+
+        /// <summary>
+        /// The licence fields: the offer to buy shows while no valid licence is present.
+        /// </summary>
+        private void updateLFields()
+        {
+            var licence = NorreriaActivationSettings;
+            bool licensed = licence != null && licence.IsLicensePresent && !licence.IsLicenseExpired;
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                LayoutLBuyNow.Visibility = licensed ? Visibility.Collapsed : Visibility.Visible;
+            }));
+        }
+
         private void textBlockPrivacyPolicyClick(object sender, MouseButtonEventArgs e)
         {
         }
@@ -318,7 +341,7 @@ namespace norreria.View.CustomViews
                         if (win is MainWindow)
                         {
                             var mainWin = win as MainWindow;
-                            var grid = (mainWin.MainContentControl.Content) as Grid;
+                            var grid = (mainWin.SettingsTab.Content) as Grid;
                             if (grid != null)
                             {
                                 if (grid.Children.Count > 0)

@@ -425,6 +425,121 @@ namespace norreria.View.CustomViews
             Dispatcher.InvokeAsync((Action)(() => WinDialogServiceNotAvailable.ShowSrviceError()));
         }
 
+        public void onAnswer(EventArgs args)
+        {
+            if (args is NorreriaActivationSettingsEventArgs)
+            {
+                setNorreriaActivationSettingsEventArgs(args);
+            }
+            else if (args is SettingsEventArgs)
+            {
+                setSettingsEventArgs(args);
+            }
+            else if (args is FiltersEventArgs)
+            {
+                setFiltersEventArgs((FiltersEventArgs)args);
+                return;
+            }
+            else
+            {
+                // a change the service accepted (the language): the settings are read again
+                CurrentQuery = EventOnPage.NONE;
+                InitMain();
+                return;
+            }
+            CurrentQuery = EventOnPage.NONE;
+        }
+
+        private void setFiltersEventArgs(FiltersEventArgs args)
+        {
+            argsFiltersEventArgs = args;
+            switch (CurrentQuery)
+            {
+                case EventOnPage.LOAD_FILTERS:
+                {
+                    CurrentQuery = EventOnPage.NONE;
+                    FiltersSTSafebrowsing = args.FiltersList ?? new List<FilterModel>();
+                    foreach (var filter in FiltersSTSafebrowsing)
+                    {
+                        string[] names = FillUpdatesLocalNames(filter.ID);
+                        filter.Name = names[0];
+                        filter.Description = names[1];
+                    }
+                    Dispatcher.Invoke((Action)RefreshFiltersList);
+                    if (args.UpdateAction)
+                        StartFiltersStatusRefresher();
+                    else
+                        EnableFiltersUpdateButtons();
+                    break;
+                }
+                case EventOnPage.START_FILTERS_UPDATE:
+                {
+                    CurrentQuery = EventOnPage.NONE;
+                    if (args.UpdateAction)
+                    {
+                        StartFiltersStatusRefresher();
+                    }
+                    else
+                    {
+                        EnableFiltersUpdateButtons();
+                        callBackOnUpdateFinish?.Invoke();
+                    }
+                    break;
+                }
+                case EventOnPage.UPDATE_FILTERS_STATUS:
+                {
+                    CurrentQuery = EventOnPage.NONE;
+                    foreach (var status in args.FiltersList ?? new List<FilterModel>())
+                    {
+                        var filter = FiltersSTSafebrowsing.Find(f => f.ID == status.ID);
+                        if (filter != null)
+                            filter.Progress = status.Progress;
+                    }
+                    if (args.UpdateAction)
+                    {
+                        if (FiltersStatusRefresher != null) FiltersStatusRefresher.Enabled = true;
+                        break;
+                    }
+                    if (FiltersStatusRefresher != null)
+                    {
+                        FiltersStatusRefresher.Stop();
+                        FiltersStatusRefresher = null;
+                    }
+                    Dispatcher.Invoke((Action)RefreshFiltersAfterUpdate);
+                    Dispatcher.Invoke((Action)ShowUpdateFiltersCompletedDialog);
+                    callBackOnUpdateFinish?.Invoke();
+                    InitUpdates();
+                    break;
+                }
+            }
+        }
+
+        private void StartFiltersStatusRefresher()
+        {
+            FiltersStatusRefresher = new Timer(1000) { AutoReset = false };
+            FiltersStatusRefresher.Elapsed += FiltersStatusRefresher_Elapsed;
+            FiltersStatusRefresher.Start();
+        }
+
+        /// <summary>
+        /// Slides the inner view (domains, applications) in over the settings.
+        /// </summary>
+        public void changeInnerLayoutBy(UserControl uc)
+        {
+            margin = GuiUtils.SlideIn(gridBackground, ContainerFilterDetails, uc, DURATION_SHOW, animationShow_Completed);
+        }
+
+        public void GetInnerMainLayoutBack()
+        {
+            GuiUtils.SlideOut(ContainerFilterDetails, margin, DURATION, animationHideToRight_Completed);
+        }
+
+        private void setVersionFields()
+        {
+            textBlockProductName.Text = norreria.Logic.Constants.ProductName;
+            textBlockDescription.Text = Properties.Resources.litVersion + norreria.Logic.Constants.VersionProduct;
+        }
+
         private void setNorreriaActivationSettingsEventArgs(EventArgs args)
         {
             argsNorreriaActivationSettings = args as NorreriaActivationSettingsEventArgs;

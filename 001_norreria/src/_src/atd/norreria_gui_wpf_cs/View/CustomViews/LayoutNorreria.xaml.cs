@@ -7,22 +7,18 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using System.ServiceProcess;
 using System.Windows.Threading;
 using System.Xml.Linq;
 
 using norreria.View.Elements;
 using norreria.View.Windows;
 
-using belmelio.logic.Managing.Interfaces;
 using belmelio.logic.Managing.Locator;
-using belmelio.utils.Managing;
 using belmelio.logic.Managing.ManagingEventArgs;
 using belmelio.logic.Managing;
-using belmelio.logic.Managing.Controller;
-using belmelio.logic.Managing.ManagingDelegates;
 
 using belmelio.logic.Model.Enums;
-using belmelio.logic.MessageProcessing;
 
 using belmelio.utils.Converters;
 
@@ -209,6 +205,35 @@ namespace norreria.View.CustomViews
         public void onTimeout()
         {
             OnChangeFailure();
+        }
+
+        private void OnChangeFailure()
+        {
+            ReinitButtonsOnPendingChange();
+            EnableButtons();
+            _eventOnPage = EventOnPage.NONE;
+
+            var status = global::V.f.WindowsServiceStatus;
+            if (status == ServiceControllerStatus.Stopped || status == ServiceControllerStatus.Paused)
+            {
+                Application.Current.Dispatcher.InvokeAsync(() => WinDialogServiceNotAvailable.ShowSrviceError());
+            }
+        }
+
+        /// <summary>
+        /// Slides the inner view in from the right over the tab.
+        /// </summary>
+        public void changeInnerLayoutBy(UserControl uc)
+        {
+            _lastMargin = View.Utils.GuiUtils.SlideIn(Grid_ContentRoot, DockPanel_InnerMainLayout, uc, ANIMATION_DURATION, animationShow_Completed);
+        }
+
+        /// <summary>
+        /// Slides the inner view out to the right and shows the tab again.
+        /// </summary>
+        public void GetInnerMainLayoutBack()
+        {
+            View.Utils.GuiUtils.SlideOut(DockPanel_InnerMainLayout, _lastMargin, ANIMATION_DURATION, animationHideToRight_Completed);
         }
 
         private void animationShow_Completed(object sender, EventArgs e)
