@@ -397,7 +397,8 @@ namespace NorreriaService
                 }
             }
             Head(s, MessageTypes.Applications, ActionTypes.Select);
-            converter.PutShort(s, (short)(action == ActionTypes.Select ? 0 : 1));
+            // the list changed (a refresh finds nothing new here)
+            converter.PutShort(s, (short)(action == ActionTypes.Insert || action == ActionTypes.Update || action == ActionTypes.Delete ? 1 : 0));
             converter.PutInt(s, apps.Count);
             foreach (var a in apps)
             {

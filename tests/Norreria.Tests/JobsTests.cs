@@ -203,7 +203,7 @@ namespace Norreria.Tests
             controller.Refresh(listener);
             var refreshed = listener.Next<AppsListEventArgs>();
             Assert.Equal(2, refreshed.AppModelArray.Count);
-            Assert.True(refreshed.Update);
+            Assert.False(refreshed.Update);
         }
 
         [Fact]

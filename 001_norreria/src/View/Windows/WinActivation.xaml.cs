@@ -7,6 +7,7 @@ using belmelio.logic.Managing;
 using belmelio.logic.Managing.Locator;
 using belmelio.logic.ServerAPIClient;
 using norreria.View.Ctrl;
+using ManagingEventArgs = belmelio.logic.Managing.ManagingEventArgs;
 
 namespace norreria.View.Windows
 {
@@ -33,6 +34,16 @@ namespace norreria.View.Windows
             winActivation.WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
             winActivation.ShowDialog();
+        }
+
+        /// <summary>
+        /// Sends the typed key to the service for activation.
+        /// </summary>
+        private void buttonActivateClick(object sender, RoutedEventArgs e)
+        {
+            buttonActivate.IsEnabled = false;
+            ManagingControllersLocator.Instance.ActivationController.QueryActivation(this, textBoxKey.Text,
+                (int)SystemParameters.PrimaryScreenWidth, (int)SystemParameters.PrimaryScreenHeight);
         }
 
         /// <summary>

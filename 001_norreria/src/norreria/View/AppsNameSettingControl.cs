@@ -10,17 +10,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using norreria.View.Utils;
 using norreria.View.Windows;
-using belmelio.logic.Helpers;
 using belmelio.logic.Managing;
 using belmelio.logic.Managing.Locator;
 using belmelio.logic.Managing.ManagingEventArgs;
-using belmelio.logic.Managing.ManagingEventArgs.Factory;
-using belmelio.logic.Managing.ManagingErrors;
-using belmelio.logic.Managing.ManagingErrors.Request;
-using belmelio.logic.Managing.ManagingResult;
-using belmelio.logic.Managing.ManagingResult.Refresh;
-using belmelio.logic.Managing.ManagingResult.Setting;
-using belmelio.logic.Managing.ManagingResult.Toggle;
 using belmelio.logic.Model.ModelView;
 using Microsoft.Win32;
 
@@ -269,6 +261,34 @@ namespace norreria.View.Elements  {
                 }
             }
             return orderedByCategory;
+        }
+
+        public void onAnswer(EventArgs args)
+        {
+            var apps = args as AppsListEventArgs;
+            if (apps == null)
+            {
+                // a change the service accepted: the list is read again
+                InitApps();
+                return;
+            }
+
+            lock (_lock)
+            {
+                localAppList = apps;
+                appsModelList = FillAppsLocalNames(SetCategoriesBorders(apps.AppModelArray));
+            }
+            needsTogleBeFreezed = true;
+            Dispatcher.Invoke(() =>
+            {
+                RefreshAppsListView();
+                if (eventOnPage == EventOnPage.APPS_REFRESH && !apps.Update)
+                {
+                    ShowAllAppsUpToDateWindow();
+                }
+            });
+            eventOnPage = EventOnPage.NONE;
+            EnableButtons();
         }
 
         public void onEmptyResponse()

@@ -97,6 +97,28 @@ namespace norreria.View.Elements
             }            
         }
 
+        public void onAnswer(EventArgs args)
+        {
+            var filters = args as FiltersEventArgs;
+            if (filters != null && filters.FiltersList != null)
+            {
+                filters_list = filters.FiltersList;
+                foreach (var filter in filters_list)
+                {
+                    var names = FillUpdatesLocalNames(filter.ID);
+                    filter.Name = names.Item1;
+                    filter.Description = names.Item2;
+                }
+                Dispatcher.Invoke(UpdateItemsSource);
+                _initialized = true;
+            }
+            else
+            {
+                // a toggle is answered: the filters' states are read again
+                ManagingControllersLocator.Instance.FiltersController.QueryLoadFilters(this, false, FilterModelParts.Active);
+            }
+        }
+
         public void onEmptyResponse()
         {
             OnChangeFailure();

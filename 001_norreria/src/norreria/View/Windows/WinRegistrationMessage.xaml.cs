@@ -3,9 +3,7 @@ using System.Windows.Controls;
 
 using System.Web;
 using System.Net.Mail;
-using norreria.Models;
 using Newtonsoft.Json;
-using norreria.DataServiceReferenceForm;
 using norreria.View.Utils;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;

@@ -345,9 +345,9 @@ namespace norreria.View.Elements
         private void DomainNameList_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             var listView = sender as ListView;
-            if (listView != null && listView.Name == norreria.View.Constants.Constants.LV_DOMAIN)
+            if (listView != null && listView.Name == Constants.LV_DOMAIN)
             {
-                var contextMenu = this.FindResource(norreria.View.Constants.Constants.CONTEXT_MENU_ADDRESS) as ContextMenu;
+                var contextMenu = this.FindResource(Constants.CONTEXT_MENU_ADDRESS) as ContextMenu;
                 if (contextMenu != null)
                 {
                     if (contextMenu.IsOpen)
