@@ -863,7 +863,10 @@ namespace norreria
 			using (var stream = new System.IO.MemoryStream())
 			{
 				encoder.Save(stream);
-				return new System.Drawing.Bitmap(new System.Drawing.Bitmap(stream));
+				using (var bitmap = new System.Drawing.Bitmap(stream))
+				{
+					return new System.Drawing.Bitmap(bitmap);
+				}
 			}
 		}
 
