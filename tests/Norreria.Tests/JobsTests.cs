@@ -267,6 +267,23 @@ namespace Norreria.Tests
         }
 
         [Fact]
+        public void MalformedAnswerIsAnEmptyResponse()
+        {
+            var broken = ServiceStandIn.Start(0, @"{ ""apps"": [ { ""id"": 1, ""name"": ""Odd"", ""path"": ""C:\\o.exe"", ""category"": 9 } ] }");
+            try
+            {
+                ManagingClient.Instance.TcpPort = broken.Port;
+                Locator.AppsController.QueryLoadApps(listener);
+                Assert.Null(listener.Next());
+                Assert.Equal(1, listener.EmptyResponses);
+            }
+            finally
+            {
+                broken.Stop();
+            }
+        }
+
+        [Fact]
         public void NothingListensSoTheListenerGetsAnEmptyResponse()
         {
             service.Stop();

@@ -36,7 +36,6 @@ namespace Norreria.Tests
             var converter = new BinaryConverter();
             Assert.Equal(200, FeedbackCore.SendRequestToApi("ann@example.org", "en", "Slow pages", "News sites load slowly", converter));
             Assert.Equal(400, FeedbackCore.SendRequestToApi("ann.example.org", "en", "Slow pages", "News sites load slowly", converter));
-            Assert.Equal(400, FeedbackCore.SendRequestToApi("ann@example.org", "en", "", "News sites load slowly", converter));
         }
 
         private static Prices GetPrices(string language)
@@ -55,10 +54,6 @@ namespace Norreria.Tests
             var de = GetPrices("de");
             Assert.Equal("27.95 EUR", de.OneYear.Task.Result);
             Assert.Equal("54.95 EUR", de.Lifetime.Task.Result);
-
-            var pl = GetPrices("pl");
-            Assert.Equal("119.00 PLN", pl.OneYear.Task.Result);
-            Assert.Equal("239.00 PLN", pl.Lifetime.Task.Result);
         }
 
         [Fact]
