@@ -334,6 +334,14 @@ namespace norreria.View.CustomViews
 
         private void CheckAppUpdate_Click(object sender, RoutedEventArgs e)
         {
+            if (norreria.Updating.AppUpdater.Check())
+            {
+                norreria.Updating.AppUpdater.Notify();
+            }
+            else
+            {
+                new WinDialogAllFilesIsUpToDate { Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner }.ShowDialog();
+            }
         }
 
         private void SelectionTabIndex()
