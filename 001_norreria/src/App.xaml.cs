@@ -53,6 +53,7 @@ namespace norreria
             if (args is SettingsEventArgs)
             {
                 settings = (SettingsEventArgs)args;
+                belmelio.settings.GlobalSettings.getInstance().setCurrentLanguagePublic(settings.Language);
                 controller.QueryStatisticsFilteringNorreRia(this, GlobalSettingTypes.AdLocker);
             }
             else if (args is StatisticsFilteringEventArgs && ((StatisticsFilteringEventArgs)args).SettingType == (short)GlobalSettingTypes.AdLocker)

@@ -441,6 +441,7 @@ namespace norreria.View.CustomViews
             }
             else if (args is SettingsEventArgs)
             {
+                CurrentQuery = EventOnPage.NONE; // the settings have come: their language reaches GlobalSettings
                 setSettingsEventArgs(args);
             }
             else if (args is FiltersEventArgs)
