@@ -328,6 +328,11 @@ namespace norreria
 			Show();
 		}
 
+		private void menuItemPurchase_Click(object sender, RoutedEventArgs e)
+		{
+			WinPurchase.ShowPurchaseWindow(this);
+		}
+
 		private void menuItemCheckStop_PreviewMouseDown(object sender, MouseButtonEventArgs e)
 		{
 			if (e.LeftButton == MouseButtonState.Pressed)

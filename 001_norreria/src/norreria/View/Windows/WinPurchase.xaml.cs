@@ -148,7 +148,7 @@ namespace norreria.View.Windows
         /// </param>
         private void buttonBuyNowOneYearClick(object sender, RoutedEventArgs e)
         {
-            Process.Start(BuynowPayproPriceParser.getUrlPriceOneYear());
+            Process.Start(new ProcessStartInfo(BuynowPayproPriceParser.getUrlPriceOneYear()) { UseShellExecute = true });
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace norreria.View.Windows
         /// </param>
         private void buttonBuyNowLifetimeClick(object sender, RoutedEventArgs e)
         {
-            Process.Start(BuynowPayproPriceParser.getUrlPriceLifeTime());
+            Process.Start(new ProcessStartInfo(BuynowPayproPriceParser.getUrlPriceLifeTime()) { UseShellExecute = true });
         }
 
         #endregion
