@@ -138,6 +138,8 @@ namespace norreria
 				//if client closed this window
 				if ((bool)Application.Current.Resources[global::V.ci.blr()])
 				{
+					new WindowInteropHelper(this).EnsureHandle(); //the WM_SHOWME hook and the tray icon without showing the window
+					TaskBarIcon.ForceCreate(false);
 					Application.Current.MainWindow.Hide();
 					Application.Current.Resources[global::V.ci.blr()] = false;
 
@@ -301,6 +303,7 @@ namespace norreria
 				{
 					Application.Current.Dispatcher.Invoke(() => WinDialogServiceNotAvailable.ShowSrviceError());
 				}
+				Application.Current.Shutdown(); //OnExplicitShutdown: exit ends the program whatever the service did
 			}
 			_exitApp = false;
 		}
@@ -409,6 +412,7 @@ namespace norreria
 
 		private void MainNavBar_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
+			if (e.OriginalSource != tabHolder) return; //a selection inside a tab bubbles up here
 			if (GetIsApplicationActive() && this.IsVisible && this.WindowState != WindowState.Minimized)
 			{
 				MainNavBar_CurrentTabIndex = tabHolder.SelectedIndex;
