@@ -344,6 +344,7 @@ namespace norreria.View.Elements
 
         private void DomainNameList_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
+            DomainNameList_MouseUp(sender, e); // the domain under the mouse is the one the menu acts on
             var listView = sender as ListView;
             if (listView != null && listView.Name == Constants.LV_DOMAIN)
             {
