@@ -101,6 +101,8 @@ namespace norreria.View.Elements
 
         private static void OnStatusChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
+            int status = (int)args.NewValue;
+            ((AppSettingControl)sender).AppFilteringStatus.IsChecked = status != -1 ? (status == 0 ? false : true) : (bool?)null;
         }
 
         private static void OnPathChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
