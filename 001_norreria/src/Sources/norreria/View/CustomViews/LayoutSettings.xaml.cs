@@ -462,11 +462,13 @@ namespace norreria.View.CustomViews
         private void setFiltersEventArgs(FiltersEventArgs args)
         {
             argsFiltersEventArgs = args;
-            switch (CurrentQuery)
+            // the answer tells which request it answers: the list and the start of an update can be under way together
+            switch (args.FiltersList == null ? EventOnPage.START_FILTERS_UPDATE
+                    : args.Parts == FilterModelParts.Progress ? EventOnPage.UPDATE_FILTERS_STATUS : EventOnPage.LOAD_FILTERS)
             {
                 case EventOnPage.LOAD_FILTERS:
                 {
-                    CurrentQuery = EventOnPage.NONE;
+                    if (CurrentQuery == EventOnPage.LOAD_FILTERS) CurrentQuery = EventOnPage.NONE;
                     FiltersSTSafebrowsing = args.FiltersList ?? new List<FilterModel>();
                     foreach (var filter in FiltersSTSafebrowsing)
                     {
@@ -477,7 +479,7 @@ namespace norreria.View.CustomViews
                     Dispatcher.Invoke((Action)RefreshFiltersList);
                     if (args.UpdateAction)
                         StartFiltersStatusRefresher();
-                    else
+                    else if (CurrentQuery != EventOnPage.START_FILTERS_UPDATE)
                         EnableFiltersUpdateButtons();
                     break;
                 }
@@ -525,6 +527,7 @@ namespace norreria.View.CustomViews
 
         private void StartFiltersStatusRefresher()
         {
+            if (FiltersStatusRefresher != null) return; // already polling
             FiltersStatusRefresher = new Timer(1000) { AutoReset = false };
             FiltersStatusRefresher.Elapsed += FiltersStatusRefresher_Elapsed;
             FiltersStatusRefresher.Start();
