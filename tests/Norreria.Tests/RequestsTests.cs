@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using belmelio.logic.Managing;
 using belmelio.logic.Managing.Client;
+using belmelio.logic.Managing.Controllers;
 using belmelio.logic.Managing.Locator;
 using belmelio.logic.Managing.Messages;
 using belmelio.logic.Managing.MessagesBase;
@@ -64,6 +66,54 @@ namespace Norreria.Tests
             var off = (FiltersMessage)Capture(l => Locator.FiltersController.QueryToggleStatus(l, 55, false), ReadMessage);
             Assert.Equal(55, off.FilterID);
             Assert.False(off.ToggleStatus);
+        }
+
+        [Fact]
+        public void FilterListRequestCarriesTheIdsOfItsModels()
+        {
+            var models = new List<FilterModel> { new FilterModel { ID = 20 }, new FilterModel { ID = 1001 } };
+            var ids = Capture(l => Locator.FiltersController.QueryLoadFilters(l, models, FilterModelParts.Progress), (stream, converter) =>
+            {
+                Assert.Equal(MessageTypes.Filters, (MessageTypes)converter.GetByte(stream));
+                Assert.Equal(ActionTypes.Select, (ActionTypes)converter.GetByte(stream));
+                converter.GetByte(stream);
+                Assert.Equal((short)FilterModelParts.Progress, converter.GetShort(stream));
+                Assert.Equal(1, converter.GetShort(stream));
+                var read = new int[converter.GetInt(stream)];
+                for (int i = 0; i < read.Length; i++)
+                    read[i] = converter.GetInt(stream);
+                return read;
+            });
+            Assert.Equal(new[] { 20, 1001 }, ids);
+        }
+
+        /// <summary>A controller that waits 300 ms for its answer.</summary>
+        private class ShortWaitController : BaseController
+        {
+            public void Query(IAnswerListener listener)
+            {
+                sendQuery(new OKMessage(Direction.Request), new WeakReference<IAnswerListener>(listener), 300);
+            }
+
+            public override void processResponse(Message responseMessage, WeakReference<IAnswerListener> listener)
+            {
+                IAnswerListener target;
+                if (listener.TryGetTarget(out target))
+                    target.onAnswer(EventArgs.Empty);
+            }
+        }
+
+        [Fact]
+        public void AnswerLaterThanTheTimeoutReachesTheListenerAsATimeout()
+        {
+            Listener waiting = null;
+            var first = Capture(l => { waiting = (Listener)l; new ShortWaitController().Query(l); }, (stream, converter) =>
+            {
+                ReadMessage(stream, converter);
+                return waiting.Next();
+            });
+            Assert.Null(first);
+            Assert.Equal(0, waiting.EmptyResponses);
         }
 
         [Fact]

@@ -74,6 +74,14 @@ public class FiltersMessage : Message
 				{
 					converter.PutShort(stream, (short)this.Parts);
 					converter.PutShort(stream, (short)(this.UpdateView == true ? 1 : 0));
+					if (this.FilterModelArray != null)
+					{
+						converter.PutInt(stream, this.FilterModelArray.Count);
+						foreach (FilterModel model in this.FilterModelArray)
+						{
+							converter.PutInt(stream, model.ID);
+						}
+					}
 				}
 			}
 

@@ -32,7 +32,12 @@ namespace belmelio.logic.Managing.Controllers
             requestTask.Start();
 
             if (await Task.WhenAny(requestTask, Task.Delay(TimeSpan.FromMilliseconds(timeoutMs))) != requestTask)
+            {
                 timeOutReached = true;
+                IAnswerListener truelistener;
+                if (listener != null && listener.TryGetTarget(out truelistener))
+                    new Task(() => truelistener.onTimeout()).Start();
+            }
         }
     }
 }
