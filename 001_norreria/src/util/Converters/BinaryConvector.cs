@@ -17,7 +17,7 @@ namespace belmelio.utils.Converters {
         }
         static byte[] ReadArray( Stream stream, int len ) {
             if(stream.CanSeek && stream.Length - stream.Position < len)
-                return null;
+                throw new EndOfStreamException();
             if(!stream.CanSeek)
                 return ReadArrayGrowing( stream, len );
             int len1 = 0, try_ = 20;
@@ -125,7 +125,7 @@ namespace belmelio.utils.Converters {
         public void PutIntArch( Stream stream, int value ) {
             byte neg, code;
             if(value < 0) {
-                value = -value;
+                value = checked( -value );
                 neg = 1;
             }
             else
@@ -134,7 +134,8 @@ namespace belmelio.utils.Converters {
             if(value < Math.Pow( 2, 5 )) code = 0;
             else if(value < Math.Pow( 2, 13 )) code = 1;
             else if(value < Math.Pow( 2, 21 )) code = 2;
-            else code = 3;
+            else if(value < Math.Pow( 2, 29 )) code = 3;
+            else throw new OverflowException();
 
             stream.WriteByte( (byte) ((bytes[ code ] & 0x1F) | (code << 6) | (neg << 5)) );
             for(var i = code - 1; i >= 0; i--)
@@ -211,6 +212,8 @@ namespace belmelio.utils.Converters {
             }
             var dbuf1 = Encoding.Default.GetBytes( val );
             var buf = Encoding.Convert( Encoding.Default, Encoding.UTF8, dbuf1 );
+            if(buf.Length >= 0xFF)
+                throw new ArgumentOutOfRangeException( nameof( val ) );
             PutByte( stream, (byte) buf.Length );
             WriteArray( stream, buf );
         }
