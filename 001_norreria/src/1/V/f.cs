@@ -8,7 +8,7 @@ namespace V
     {
         private static object syncRoot = new object();
         private static string serviceName = ci.bds();
-        private static readonly TimeSpan waitTimeout = new TimeSpan(0, 0, 5000);
+        private static readonly TimeSpan waitTimeout = TimeSpan.FromMilliseconds(5000);
         private static ServiceController serviceController = new ServiceController(serviceName);
 
         /// <summary>
@@ -32,7 +32,16 @@ namespace V
         /// </summary>
         public static bool IsServiceExists()
         {
-            return ServiceController.GetServices().Any(x => x.ServiceName.Equals(serviceName));
+            ServiceController[] services = ServiceController.GetServices();
+            try
+            {
+                return services.Any(x => x.ServiceName.Equals(serviceName));
+            }
+            finally
+            {
+                foreach (ServiceController service in services)
+                    service.Dispose();
+            }
         }
 
         /// <summary>
