@@ -28,12 +28,14 @@ namespace norreria.Updating
                         winUpdate.Owner = Application.Current.MainWindow;
                         _updateWindow = winUpdate;
                         result = _updateWindow.ShowDialog();
+                        _updateWindow = null; // closed: the next update is shown again
                     }
                 }
                 else if (_trayPopup == null && !norreria.MainWindow.IsWindowOpen<WinUpdateTrayPopup>(""))
                 {
                     WinUpdateTrayPopup winPop = new WinUpdateTrayPopup(ud.ReleaseNotes, ud.version);
                     winPop.ShowActivated = false;
+                    winPop.Closed += delegate { _trayPopup = null; };
                     _trayPopup = winPop;
                     _trayPopup.Show();
                     result = _trayPopup.result;

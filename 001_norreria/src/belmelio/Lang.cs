@@ -66,7 +66,7 @@ namespace norreria
                     dict.Source = new Uri(Properties.LANGUAGE_PATH_XAML_EN, UriKind.Relative);
                     break;
             }
-            ResourceDictionary old = Application.Current.Resources.MergedDictionaries.Where(d => d.Source != null && d.Source.OriginalString.StartsWith(Properties.LANGUAGE_XAML_FOR_DICTIONARIES)).First();
+            ResourceDictionary old = Application.Current.Resources.MergedDictionaries.Where(d => d.Source != null && d.Source.OriginalString.StartsWith(Properties.LANGUAGE_XAML_FOR_DICTIONARIES)).FirstOrDefault();
             if (old != null)
             {
                 int index = Application.Current.Resources.MergedDictionaries.IndexOf(old);

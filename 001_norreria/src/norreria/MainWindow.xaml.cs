@@ -115,7 +115,8 @@ namespace norreria
 				_status = false;
 
 				_updateUIWinTimer.Change(_updateTimerDelay, _updateTimerDelay);//Restart timer
-			}, null, 0, _updateTimerDelay);
+			}, null, Timeout.Infinite, _updateTimerDelay);
+			_updateUIWinTimer.Change(0, _updateTimerDelay); //started once the field holds the timer
 		}
 
 		public void InitMainWindowsOnApp(SettingsEventArgs settingsEA,
@@ -147,7 +148,7 @@ namespace norreria
 				}
 				else
 				{
-					if ((settingsEA.Settings & 1L) != 0)
+					if (settingsEA != null && (settingsEA.Settings & 1L) != 0)
 					{
 						Locator.ManagingControllersLocator.Instance.GlobalSettingsController
 							.QuerySetSetting(this, GlobalSettingTypes.NorreRiaFirstAppStart, false);

@@ -157,7 +157,7 @@ namespace norreria.View.CustomViews
                     ViewConverters.FormatBytesToViewString(AppCurrentValues.traffic, out trafficSizeStr, out trafficPostFixStr);
 
                     AppCurrentValues.SB_SitesCount          = SbStatisticsFilteringEA.RowsCount;
-                    AppCurrentValues.SB_ThreatsCount        = SbStatisticsFilteringEA.RowsCount - SbStatisticsFilteringEA.ThreatRowsCount;
+                    AppCurrentValues.SB_ThreatsCount        = SbStatisticsFilteringEA.ThreatRowsCount;
 
                     this.Dispatcher.Invoke(new Action(() =>
                     {
