@@ -209,12 +209,12 @@ namespace norreria.View.CustomViews
 
         public void onEmptyResponse()
         {
-            m_statisticsPageEvent = EventOnPage.NONE;
+            m_statisticsPageEvent = EventOnPage.UPDATES;
         }
 
         public void onTimeout()
         {
-            m_statisticsPageEvent = EventOnPage.NONE;
+            m_statisticsPageEvent = EventOnPage.UPDATES;
         }
 
         public ObservableCollection<ClassTable> Rows
@@ -279,8 +279,9 @@ namespace norreria.View.CustomViews
 
                     dt = ToDataTable1(classData_2);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
 
@@ -347,6 +348,7 @@ namespace norreria.View.CustomViews
                     }
                     catch (Exception ex)
                     {
+                        excel.Quit();
                         throw new Exception(V.ci.bhs() + ex.Message);
                     }
                 }
@@ -377,7 +379,14 @@ namespace norreria.View.CustomViews
                     if (dlg.ShowDialog() == true)
                     {
                         string filename = dlg.FileName;
-                        ExportToExcel(dt_1, filename);
+                        try
+                        {
+                            ExportToExcel(dt_1, filename);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message);
+                        }
                     }
                 }
             }
@@ -414,6 +423,7 @@ namespace norreria.View.CustomViews
             foreach (object elem in FilteringStatisticsBlockedList.SelectedItems)
             {
                 var vm = elem as ClassTable;
+                if (sb.Length > 0) sb.AppendLine();
                 sb.Append(vm.Url);
             }
 
@@ -574,6 +584,7 @@ namespace norreria.View.CustomViews
             foreach (object elem in FilteringStatisticsBlockedList.SelectedItems)
             {
                 var vm = elem as ClassTable;
+                if (sb.Length > 0) sb.AppendLine();
                 sb.Append(vm.Rule);
             }
             Clipboard.SetData(DataFormats.Text, sb.ToString());
