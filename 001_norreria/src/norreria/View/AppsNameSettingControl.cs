@@ -103,7 +103,7 @@ namespace norreria.View.Elements  {
             try
             {
                 DisableButtons();
-                var fileDialog = new System.Windows.Forms.OpenFileDialog();
+                using var fileDialog = new System.Windows.Forms.OpenFileDialog();
                 var result = fileDialog.ShowDialog();
                 fileDialog.CheckFileExists = fileDialog.CheckPathExists = fileDialog.ValidateNames = true;
                 switch(result)
@@ -140,9 +140,10 @@ namespace norreria.View.Elements  {
                     break;
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 isAppAdd = false;
+                Windows.WinError.ShowError(System.Windows.Application.Current.MainWindow, ex.Message);
             }
             finally
             {
@@ -216,6 +217,7 @@ namespace norreria.View.Elements  {
 
         private void OnChangeFailure()
         {
+                EnableButtons();
                 ServiceControllerStatus? value = V.f.WindowsServiceStatus;
                 if (value.Equals(ServiceControllerStatus.Stopped) || value.Equals(ServiceControllerStatus.Paused))
                 {

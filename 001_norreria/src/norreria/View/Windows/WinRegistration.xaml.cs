@@ -176,7 +176,7 @@ namespace norreria.View.Windows
                             // успешная регистрация 
                             if (tmpArgs.ServerResponseHttpStatus == 200)
                             {
-                                WinRegistrationMessage.ShowDialogRegistration(Application.Current.MainWindow, message, caption);
+                                WinRegistrationMessage.ShowDialogRegistration(Application.Current.MainWindow, caption, message);
 
                                 // close window registration 
                                 this.Close();
@@ -191,6 +191,7 @@ namespace norreria.View.Windows
 
                                     caption = this.FindResource(ci.agw()).ToString();
                                     message = this.FindResource(ci.agx()).ToString();
+                                    WinRegistrationMessage.ShowDialogRegistration(Application.Current.MainWindow, caption, message);
                                 }
                                 else
                                 {

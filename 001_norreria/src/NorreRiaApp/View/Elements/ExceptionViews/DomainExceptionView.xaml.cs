@@ -275,6 +275,7 @@ namespace norreria.View.Elements
 
         void OnChangeFailure()
         {
+            EnableButtons();
             ServiceControllerStatus? status = SystemCheckController.WindowsServiceStatus;
             if (status.Equals(ServiceControllerStatus.Stopped)
                 || status.Equals(ServiceControllerStatus.Paused))
@@ -323,10 +324,16 @@ namespace norreria.View.Elements
                 dialog.DomainName = SelectedDomainModel.DomainName;
                 if (dialog.ShowDialog() == true)
                 {
-                    IsEdit = true;
-                    ClickDeleteDomainName();
                     dialog.Owner = null;
                     editedDomain = dialog.DomainName;
+                    // the old domain goes only when the new one is valid
+                    if (string.IsNullOrWhiteSpace(editedDomain) || string.IsNullOrWhiteSpace(IsValidDomain(editedDomain)))
+                        WinError.ShowError(Application.Current.MainWindow, StringConstants.INVALID_INPUT);
+                    else
+                    {
+                        IsEdit = true;
+                        ClickDeleteDomainName();
+                    }
                 }
                 EnableButtons();
             }
