@@ -32,6 +32,7 @@ namespace norreria.View.CustomViews
         private FiltersEventArgs argsFiltersEventArgs = new FiltersEventArgs();
         public Action callBackOnUpdateFinish;
         private bool loaded;
+        private bool linksHandled;
         private Timer FiltersStatusRefresher;
         private EventOnPage CurrentQuery = EventOnPage.NONE;
         private string textBoxDocumentsDefText;
@@ -162,6 +163,7 @@ namespace norreria.View.CustomViews
             Window win = Application.Current.MainWindow;
             if (win != null)
             {
+                win.KeyDown -= window_KeyDown;
                 win.KeyDown += window_KeyDown;
             }
         }
@@ -173,15 +175,15 @@ namespace norreria.View.CustomViews
         {
             try
             {
+                // before the request is sent: its answer may start the refresher again
+                DisableFiltersUpdateButtons();
+                if (FiltersStatusRefresher != null)
+                {
+                    FiltersStatusRefresher.Stop();
+                    FiltersStatusRefresher = null;
+                }
                 Task.Run((Action)(delegate
                 {
-                    DisableFiltersUpdateButtons();
-                    if (FiltersStatusRefresher != null)
-                    {
-                        FiltersStatusRefresher.Stop();
-                        FiltersStatusRefresher = null;
-                    }
-
                     Application.Current.Dispatcher.Invoke((Action)delegate { this.ScrollViewerFilters.ScrollToHome(); });
                 }));
 
@@ -571,29 +573,33 @@ namespace norreria.View.CustomViews
         {
             argsSettings = args as SettingsEventArgs;
 
-            HyperlinkContacts.RequestNavigate += (sender, e) =>
-                                                     {
-                                                         System.Diagnostics.ProcessStartInfo sInfo = new System.Diagnostics.ProcessStartInfo();
-                                                         sInfo.FileName = Constants.MAILTO;
-                                                         sInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                                                         sInfo.UseShellExecute = false;
-                                                         sInfo.CreateNoWindow = true;
-                                                         sInfo.Arguments = Constants.EMAIL_SUPPORT + e.Uri.AbsoluteUri;
-                                                         Process.Start(sInfo);
-                                                         e.Handled = true;
-                                                     };
-
-            hyperLinkNorreriaSite.RequestNavigate += (sender, e) =>
+            if (!linksHandled) // each answer of the settings comes here: the links get their handlers once
             {
-                System.Diagnostics.ProcessStartInfo sInfo = new System.Diagnostics.ProcessStartInfo();
-                sInfo.FileName = Constants.MAILTO;
-                sInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                sInfo.UseShellExecute = false;
-                sInfo.CreateNoWindow = true;
-                sInfo.Arguments = Constants.EMAIL_SUPPORT + e.Uri.AbsoluteUri;
-                Process.Start(sInfo);
-                e.Handled = true;
-            };
+                linksHandled = true;
+                HyperlinkContacts.RequestNavigate += (sender, e) =>
+                                                         {
+                                                             System.Diagnostics.ProcessStartInfo sInfo = new System.Diagnostics.ProcessStartInfo();
+                                                             sInfo.FileName = Constants.MAILTO;
+                                                             sInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+                                                             sInfo.UseShellExecute = false;
+                                                             sInfo.CreateNoWindow = true;
+                                                             sInfo.Arguments = Constants.EMAIL_SUPPORT + e.Uri.AbsoluteUri;
+                                                             Process.Start(sInfo);
+                                                             e.Handled = true;
+                                                         };
+
+                hyperLinkNorreriaSite.RequestNavigate += (sender, e) =>
+                {
+                    System.Diagnostics.ProcessStartInfo sInfo = new System.Diagnostics.ProcessStartInfo();
+                    sInfo.FileName = Constants.MAILTO;
+                    sInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+                    sInfo.UseShellExecute = false;
+                    sInfo.CreateNoWindow = true;
+                    sInfo.Arguments = Constants.EMAIL_SUPPORT + e.Uri.AbsoluteUri;
+                    Process.Start(sInfo);
+                    e.Handled = true;
+                };
+            }
 
             loaded = false;
             if (argsSettings.Language != null)

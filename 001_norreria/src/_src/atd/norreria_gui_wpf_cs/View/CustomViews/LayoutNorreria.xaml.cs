@@ -117,6 +117,7 @@ namespace norreria.View.CustomViews
             Window mainWindow = Application.Current.MainWindow;
             if (mainWindow != null)
             {
+                mainWindow.KeyDown -= window_KeyDown;
                 mainWindow.KeyDown += window_KeyDown;
             }
 
