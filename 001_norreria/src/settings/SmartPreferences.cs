@@ -40,8 +40,10 @@ namespace belmelio.settings
 
             try
             {
-                return Registry.LocalMachine.OpenSubKey(V.ci.boc(), false).OpenSubKey(COMPANY, false)
-                    .OpenSubKey(PRODUCT, false).GetValue(key, defaultValue, RegistryValueOptions.DoNotExpandEnvironmentNames);
+                using (RegistryKey sofwKey = Registry.LocalMachine.OpenSubKey(V.ci.boc(), false))
+                using (RegistryKey compKey = sofwKey.OpenSubKey(COMPANY, false))
+                using (RegistryKey prodKey = compKey.OpenSubKey(PRODUCT, false))
+                    return prodKey.GetValue(key, defaultValue, RegistryValueOptions.DoNotExpandEnvironmentNames);
             }
             catch (System.Exception)
             {
@@ -62,6 +64,7 @@ namespace belmelio.settings
             RegistryKey prodKey = compKey.OpenSubKey(PRODUCT, true);
             if (prodKey == null) { prodKey = compKey.CreateSubKey(PRODUCT); }
             prodKey.SetValue(key, value);
+            prodKey.Close(); compKey.Close(); sofwKey.Close();
         }
 
         /// <summary>
@@ -121,6 +124,7 @@ namespace belmelio.settings
             RegistryKey norreriaKey = sofwKey.OpenSubKey(path, true);
             if (norreriaKey == null) { norreriaKey = sofwKey.CreateSubKey(path); }
             norreriaKey.SetValue(LANGUAGE, value);
+            norreriaKey.Close(); sofwKey.Close();
         }
 
         private bool getBoolFromObj(object obj)

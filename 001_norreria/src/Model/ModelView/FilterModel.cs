@@ -183,11 +183,12 @@ public void UpdateSelf(FilterModel model)
 					}
 					
 
-					filterModel.Progress =
-						models.Average(x =>
-						{
-							return x.Progress;
-						});
+					if (models.Any())
+						filterModel.Progress =
+							models.Average(x =>
+							{
+								return x.Progress;
+							});
 						
 				}
 				

@@ -63,7 +63,7 @@ namespace norreria.View.Elements
         public static readonly DependencyProperty DeleteAppProperty = DependencyProperty.Register(
           global::V.ci.bjw(),
           typeof(bool),
-          typeof(AppsNameSettingControl),
+          typeof(AppSettingControl),
           new PropertyMetadata(false, DeleteAppStatus));
 
         public AppSettingControl()
@@ -120,8 +120,9 @@ namespace norreria.View.Elements
                             try
                             {
                                 MemoryStream memoryStream = new MemoryStream();
-                                Icon.ExtractAssociatedIcon(userControl.AppExePath).ToBitmap()
-                                    .Save((Stream)memoryStream, ImageFormat.Png);
+                                using (Icon icon = Icon.ExtractAssociatedIcon(userControl.AppExePath))
+                                using (Bitmap bitmap = icon.ToBitmap())
+                                    bitmap.Save((Stream)memoryStream, ImageFormat.Png);
                                 memoryStream.Seek(0L, SeekOrigin.Begin);
                                 BitmapImage bitmapImage = new BitmapImage();
                                 bitmapImage.BeginInit();
