@@ -37,7 +37,8 @@ namespace Uninstaller
                     StopDrivers();
                     LogProgress("Driver stopped and deleted");
                     InitProgressBar(20 + 15 + 25, true);
-                    UninstalledMsi();
+                    if (!UninstalledMsi())
+                        throw new Exception("MSI uninstall failed"); // the product stays: nothing more is removed
                     LogProgress("MSI and deleted");
                     InitProgressBar(20 + 15 + 25 + 28, true);
 
@@ -73,7 +74,9 @@ namespace Uninstaller
 
         private void LoadInstallPath()
         {
-            using (RegistryKey hklm = Registry.LocalMachine.CreateSubKey(InstallerSettings.SOFTWARE_REG_KEY).CreateSubKey(InstallerSettings.CompanyName).CreateSubKey(InstallerSettings.ProductName))
+            using (RegistryKey software = Registry.LocalMachine.CreateSubKey(InstallerSettings.SOFTWARE_REG_KEY))
+            using (RegistryKey company = software.CreateSubKey(InstallerSettings.CompanyName))
+            using (RegistryKey hklm = company.CreateSubKey(InstallerSettings.ProductName))
             {
                 Application.Current.Resources[InstallerSettings.INSTALL_PATH_RESOURCE_KEY] = hklm.GetValue(InstallerSettings.PATH_REG_KEY);
             }            
@@ -330,9 +333,16 @@ namespace Uninstaller
                         }
                     }
 
-                    LogProgress("AppData \\ Roaming \\ Telsara \\ NorreRia exists, deleting");
-                    Directory.Delete(globalAppDataLocal);
-                    LogProgress("AppData \\ Roaming \\ Telsara \\ NorreRia DONE");
+                    try
+                    {
+                        LogProgress("AppData \\ Roaming \\ Telsara \\ NorreRia exists, deleting");
+                        Directory.Delete(globalAppDataLocal);
+                        LogProgress("AppData \\ Roaming \\ Telsara \\ NorreRia DONE");
+                    }
+                    catch
+                    {
+                        LogProgress("AppData \\ Roaming \\ Telsara \\ NorreRia not deleted");
+                    }
 
                 }
 
@@ -343,9 +353,16 @@ namespace Uninstaller
 
                     foreach (var fileToDelete in filesToDelete)
                         File.Delete(fileToDelete);
-                    LogProgress("AppData \\ Roaming \\ Telsara exists, deleting");
-                    Directory.Delete(deleteSettings);
-                    LogProgress("AppData \\ Roaming \\ Telsara DONE");
+                    try
+                    {
+                        LogProgress("AppData \\ Roaming \\ Telsara exists, deleting");
+                        Directory.Delete(deleteSettings);
+                        LogProgress("AppData \\ Roaming \\ Telsara DONE");
+                    }
+                    catch
+                    {
+                        LogProgress("AppData \\ Roaming \\ Telsara not deleted");
+                    }
 
                 }
             }
