@@ -33,7 +33,7 @@ namespace norreria
             instance = new Mutex(true, "Norreria.Client.SingleInstance", out bool first);
             if (!first)
             {
-                V.N.PostMessage(V.N.HWND_BROADCAST, V.N.WM_SHOWME, IntPtr.Zero, IntPtr.Zero);
+                V.NativeMethods.PostMessage(V.NativeMethods.HWND_BROADCAST, V.NativeMethods.WM_SHOWME, IntPtr.Zero, IntPtr.Zero);
                 Shutdown();
                 return;
             }

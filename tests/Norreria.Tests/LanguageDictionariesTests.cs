@@ -14,7 +14,7 @@ namespace Norreria.Tests
     {
         private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
-        /// <summary>The keys the client looks up through V.ci and ResourceStrings (V.a).</summary>
+        /// <summary>The keys the client looks up through V.ci and ResourceStrings.</summary>
         private static IEnumerable<string> KeysLookedUp()
         {
             var keys = new List<string>

@@ -3,7 +3,7 @@ using belmelio.logic.Model.Enums;
 
 namespace V
 {
-    class a
+    class ResourceStrings
     {
         /// <summary>
         /// Получить строковое значение по идентификатору из словоря ресурсов

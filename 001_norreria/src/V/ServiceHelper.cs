@@ -4,7 +4,7 @@ using System.ServiceProcess;
 
 namespace V
 {
-    class f
+    class ServiceHelper
     {
         private static object syncRoot = new object();
         private static string serviceName = ci.bds();

@@ -66,7 +66,7 @@ namespace norreria
 
 		private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
 		{
-			if (msg == global::V.N.WM_SHOWME && Application.Current.MainWindow != null)
+			if (msg == global::V.NativeMethods.WM_SHOWME && Application.Current.MainWindow != null)
 			{
 				if (!Application.Current.MainWindow.IsVisible)
 				{
@@ -235,7 +235,7 @@ namespace norreria
 		{
 			var appName = Constants.ProductName;
 
-			var status = global::V.f.WindowsServiceStatus;
+			var status = global::V.ServiceHelper.WindowsServiceStatus;
 			if (status == ServiceControllerStatus.Running ||
 				status == ServiceControllerStatus.StartPending ||
 				status == ServiceControllerStatus.ContinuePending)//если запущена то и заголовок без статуса
@@ -243,7 +243,7 @@ namespace norreria
 			}
 			else
 			{
-				var st = global::V.f.WinServiceControllerStatusStr(status);
+				var st = global::V.ServiceHelper.WinServiceControllerStatusStr(status);
 
 				if (string.IsNullOrEmpty(st) == false)
 				{
@@ -270,7 +270,7 @@ namespace norreria
 					if (_updateUIWinTimer != null) _updateUIWinTimer.Dispose();
 					if (_uiTimerTasks != null) _uiTimerTasks.Dispose();
 
-					if (global::V.f.IsServiceExists())
+					if (global::V.ServiceHelper.IsServiceExists())
 					{
 						var win = Application.Current.MainWindow as MainWindow;
 						if (win != null)
@@ -285,7 +285,7 @@ namespace norreria
 						}
 
 						//остановка сервиса
-						if (global::V.f.WaitForServiceStatus(ServiceControllerStatus.Stopped))
+						if (global::V.ServiceHelper.WaitForServiceStatus(ServiceControllerStatus.Stopped))
 						{
 							foreach (var w in OwnedWindows)
 							{
@@ -439,7 +439,7 @@ namespace norreria
 
 		private void OnCloseDismiss(bool timeout = false)
 		{
-			var status = global::V.f.WindowsServiceStatus;
+			var status = global::V.ServiceHelper.WindowsServiceStatus;
 			if (status == ServiceControllerStatus.Running ||
 				 status == ServiceControllerStatus.StartPending)
 			{
@@ -714,7 +714,7 @@ namespace norreria
 			}
 			else if (newWindowUIMode == MainWindowUIModes.ServiceUnavailable && !(Current is LayoutServiceNotRunned))
 			{
-				var ss = global::V.f.WindowsServiceStatus;
+				var ss = global::V.ServiceHelper.WindowsServiceStatus;
 				if (ss == ServiceControllerStatus.Stopped ||
 					ss == ServiceControllerStatus.Paused)
 				{
@@ -788,12 +788,12 @@ namespace norreria
 
 		private int CheckCurrentUIMode()
 		{
-			if (!global::V.f.IsServiceExists())
+			if (!global::V.ServiceHelper.IsServiceExists())
 				return MainWindowUIModes.ServiceUnavailable;
 
-			if (!(global::V.f.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) ||
-						global::V.f.WindowsServiceStatus.Equals(ServiceControllerStatus.StartPending) ||
-						global::V.f.WindowsServiceStatus.Equals(ServiceControllerStatus.ContinuePending)))
+			if (!(global::V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) ||
+						global::V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.StartPending) ||
+						global::V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.ContinuePending)))
 				return MainWindowUIModes.ServiceUnavailable;
 
 			if (_serverAPIResponseCode != 200)

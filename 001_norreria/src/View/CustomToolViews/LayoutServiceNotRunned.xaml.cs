@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Program = V.f;
 
 namespace norreria.View.CustomToolViews
 {
@@ -27,12 +26,12 @@ namespace norreria.View.CustomToolViews
                 {
                     while (_countServiceResumerFailed < 3)
                     {
-                        if (Program.WindowsServiceStatus.Equals(ServiceControllerStatus.Stopped))
+                        if (V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.Stopped))
                         {
-                            Program.WindowsServiceStatus = ServiceControllerStatus.Running;
+                            V.ServiceHelper.WindowsServiceStatus = ServiceControllerStatus.Running;
                         }
                         Thread.Sleep(2500);
-                        if (Program.WaitForServiceStatus(ServiceControllerStatus.Running)) { break; }
+                        if (V.ServiceHelper.WaitForServiceStatus(ServiceControllerStatus.Running)) { break; }
                         _countServiceResumerFailed++;
                     }
                 }
@@ -49,9 +48,9 @@ namespace norreria.View.CustomToolViews
         {
             try
             {
-                if (Program.WindowsServiceStatus.Equals(ServiceControllerStatus.Stopped))
+                if (V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.Stopped))
                 {
-                    Program.WindowsServiceStatus = ServiceControllerStatus.Running;
+                    V.ServiceHelper.WindowsServiceStatus = ServiceControllerStatus.Running;
                 }
             }
             catch (Exception ex)

@@ -87,7 +87,7 @@ namespace norreria.View.CustomViews
             statisticsRequested = false;
             InitButtons();
 
-            var status = global::V.f.WindowsServiceStatus;
+            var status = global::V.ServiceHelper.WindowsServiceStatus;
             if (status == ServiceControllerStatus.Stopped || status == ServiceControllerStatus.Paused)
             {
                 Application.Current.Dispatcher.InvokeAsync(() => WinDialogServiceNotAvailable.ShowSrviceError());

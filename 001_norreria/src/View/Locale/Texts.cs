@@ -7,7 +7,7 @@ namespace norreria.View.Ctrl
     {
         public static string Ctrl_Activation_LicenseNeederView_EnterKey
         {
-            get { return global::V.a.GetValueByKey("Activation_EnterKey"); }
+            get { return global::V.ResourceStrings.GetValueByKey("Activation_EnterKey"); }
         }
 
         public const string LicensenNeederView_UnknownErrorOccured = "Activation_UnknownError";

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using norreria.View.Utils;
-using UpdateChecker = V.AppUpdateChecker;
 
 namespace norreria.View.Windows {
     /// <summary>
@@ -58,7 +57,7 @@ namespace norreria.View.Windows {
                 this.Hide();
                 result = win.ShowDialog();
                 Task.Run(() => {
-                    UpdateChecker.Stop();
+                    V.AppUpdateChecker.Stop();
                 });
             }
             this.Close();
@@ -67,14 +66,14 @@ namespace norreria.View.Windows {
 
         private void Click_Close(object sender, RoutedEventArgs e) {
             Task.Run(() => {
-                UpdateChecker.Stop();
+                V.AppUpdateChecker.Stop();
             });
             this.Close();
         }
 
         private void buttonCloseClick(object sender, RoutedEventArgs e) {
             Task.Run(() => {
-                UpdateChecker.Stop();
+                V.AppUpdateChecker.Stop();
             });
 
             this.Close();

@@ -88,11 +88,11 @@ namespace norreria.View.Elements  {
             {
                 if (item.BorderBoxShow)
                 {
-                    item.AppCategoryName = V.a.GetAppCategoryName(item.AppCategory);
+                    item.AppCategoryName = V.ResourceStrings.GetAppCategoryName(item.AppCategory);
                 }
                 else
                 {
-                    item.StatusString = V.a.GetStatusStringByStatusValue(item.StatusInt);
+                    item.StatusString = V.ResourceStrings.GetStatusStringByStatusValue(item.StatusInt);
                 }
             }
             return list.ToList();
@@ -218,7 +218,7 @@ namespace norreria.View.Elements  {
         private void OnChangeFailure()
         {
                 EnableButtons();
-                ServiceControllerStatus? value = V.f.WindowsServiceStatus;
+                ServiceControllerStatus? value = V.ServiceHelper.WindowsServiceStatus;
                 if (value.Equals(ServiceControllerStatus.Stopped) || value.Equals(ServiceControllerStatus.Paused))
                 {
                         Application.Current.Dispatcher.InvokeAsync(() =>
@@ -235,7 +235,7 @@ namespace norreria.View.Elements  {
                                         value1 = null;
                                         a.Status_LastConfirmedValue = value1;
                                         a.StatusInt_NotForGUI = lastStatus;
-                                        a.StatusString = V.a.GetStatusStringByStatusValue(a.StatusInt);
+                                        a.StatusString = V.ResourceStrings.GetStatusStringByStatusValue(a.StatusInt);
                                     }
                                 }
                             }

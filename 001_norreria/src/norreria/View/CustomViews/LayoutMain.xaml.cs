@@ -64,7 +64,7 @@ namespace norreria.View.CustomViews
                 NorreriaActivationSettings = Constants.GetNorreriaActivationSettings();
                 if (NorreriaActivationSettings == null)
                 {
-                    if (global::V.f.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) && V != EventOnPage.VIEW_ACTIVATION )
+                    if (global::V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) && V != EventOnPage.VIEW_ACTIVATION )
                     {
                         V = EventOnPage.VIEW_ACTIVATION;
                         ManagingControllersLocator.Instance.GlobalSettingsController.QueryVersionAndDate(this);
@@ -200,7 +200,7 @@ namespace norreria.View.CustomViews
 
             V = EventOnPage.NONE;
 
-            var ServiceStatus = global::V.f.WindowsServiceStatus;
+            var ServiceStatus = global::V.ServiceHelper.WindowsServiceStatus;
             if ( ServiceStatus.Equals(ServiceControllerStatus.Stopped) ||  
                               ServiceStatus.Equals(ServiceControllerStatus.Paused))
             {

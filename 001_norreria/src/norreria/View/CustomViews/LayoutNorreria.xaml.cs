@@ -214,7 +214,7 @@ namespace norreria.View.CustomViews
             EnableButtons();
             _eventOnPage = EventOnPage.NONE;
 
-            var status = global::V.f.WindowsServiceStatus;
+            var status = global::V.ServiceHelper.WindowsServiceStatus;
             if (status == ServiceControllerStatus.Stopped || status == ServiceControllerStatus.Paused)
             {
                 Application.Current.Dispatcher.InvokeAsync(() => WinDialogServiceNotAvailable.ShowSrviceError());

@@ -8,8 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using norreria.Logic;
-using LocalizedFilters = V.a;
-using SystemSettings = V.Languages;
 using norreria.View.Elements;
 using norreria.View.Utils;
 using belmelio.logic.Managing;
@@ -206,7 +204,7 @@ namespace norreria.View.CustomViews
             else if (id < 0)
                 id = -1;
 
-            return new string[] { LocalizedFilters.GetNameById(id), LocalizedFilters.GetDescriptionById(id) };
+            return new string[] { V.ResourceStrings.GetNameById(id), V.ResourceStrings.GetDescriptionById(id) };
         }
 
 
@@ -662,7 +660,7 @@ namespace norreria.View.CustomViews
             int selectedIndexComboBoxLanguage = combo.SelectedIndex;
             string s = ((ComboBoxItem)combo.SelectedItem).Tag as string;
             if (string.IsNullOrEmpty(s))
-                s = SystemSettings.Instance().LanguageSystem;
+                s = V.Languages.Instance().LanguageSystem;
             if (s.Contains(Constants.langAuto))
                 s = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             ManagingControllersLocator.Instance.GlobalSettingsController.QueryLang(this, s);

@@ -10,7 +10,6 @@ namespace norreria.View.Elements
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media.Imaging;
-    using Common = V.a;
     using V;
 
     public partial class AppSettingControl : UserControl
@@ -83,7 +82,7 @@ namespace norreria.View.Elements
                 AppFilteringStatus.IsChecked = status != -1 ? (status == 0 ? false : true ) : (bool?)null;
                 AppStatus = status;
 
-                StatusHint.Content = Common.GetStatusStringByStatusValue(AppStatus);
+                StatusHint.Content = V.ResourceStrings.GetStatusStringByStatusValue(AppStatus);
             }
         }
 

@@ -16,7 +16,6 @@ using belmelio.logic.Managing.Constants;
 using belmelio.logic.Managing.Controllers;
 using belmelio.logic.Managing.Locator;
 using belmelio.logic.Managing.ManagingEventArgs;
-using SystemCheckController = V.f;
 using belmelio.logic.Model.ModelView;
 using System.ServiceProcess;
 using Newtonsoft.Json;
@@ -276,7 +275,7 @@ namespace norreria.View.Elements
         void OnChangeFailure()
         {
             EnableButtons();
-            ServiceControllerStatus? status = SystemCheckController.WindowsServiceStatus;
+            ServiceControllerStatus? status = V.ServiceHelper.WindowsServiceStatus;
             if (status.Equals(ServiceControllerStatus.Stopped)
                 || status.Equals(ServiceControllerStatus.Paused))
             {

@@ -11,8 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
-using Service = V.f;
-using Translator = V.a;
 
 namespace norreria.View.Elements
 {
@@ -65,12 +63,12 @@ namespace norreria.View.Elements
             else
                 if (id < 0)
                 id = -1;
-            return new Tuple<string,string>(Translator.GetNameById(id),Translator.GetDescriptionById(id));
+            return new Tuple<string,string>(V.ResourceStrings.GetNameById(id),V.ResourceStrings.GetDescriptionById(id));
         }
 
         private void OnChangeFailure()
         {            
-            switch (Service.WindowsServiceStatus)
+            switch (V.ServiceHelper.WindowsServiceStatus)
             {
                 case System.ServiceProcess.ServiceControllerStatus.Stopped:
                 case System.ServiceProcess.ServiceControllerStatus.Paused:

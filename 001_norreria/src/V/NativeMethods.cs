@@ -6,7 +6,7 @@ namespace V
     /// <summary>
     /// The window message by which a second start of the client shows the first one.
     /// </summary>
-    static class N
+    static class NativeMethods
     {
         public static readonly IntPtr HWND_BROADCAST = (IntPtr)0xffff;
         public static readonly int WM_SHOWME = RegisterWindowMessage("WM_SHOWME_NORRERIA_CLIENT");
