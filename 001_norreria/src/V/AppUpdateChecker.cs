@@ -1,7 +1,7 @@
 using System.ServiceProcess;
 using System.Threading;
 using System.Windows;
-using j = norreria.Updating.AppUpdater;
+using norreria.Updating;
 using Newtonsoft.Json;
 
 namespace V
@@ -23,9 +23,9 @@ namespace V
 
         private static void AppUpdateLoaderCallback(object state)
         {
-            if (j.Check())
+            if (AppUpdater.Check())
             {
-                Application.Current.Dispatcher.Invoke(() => { j.Notify(); });
+                Application.Current.Dispatcher.Invoke(() => { AppUpdater.Notify(); });
             }
 
             //Обновляем таймер

@@ -9,7 +9,7 @@ namespace Reporting {
         static readonly byte[] salt = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
         // with no MD5 rounds the DES key is the password's bytes: eight at most
-        static string df() {
+        static string Password() {
             return "N0rr3r1a";
         }
 
@@ -17,7 +17,7 @@ namespace Reporting {
             if (string.IsNullOrEmpty(cipherText))
                 throw new ArgumentException("Illegal argument");
 
-            PKCSKeyGenerator generator = new PKCSKeyGenerator(df(), salt, iterationMD5, 1);
+            PKCSKeyGenerator generator = new PKCSKeyGenerator(Password(), salt, iterationMD5, 1);
 
             var decryptor = generator.Decryptor;
 
@@ -33,7 +33,7 @@ namespace Reporting {
             if (string.IsNullOrEmpty(encryptedText))
                 throw new ArgumentException("Illegal argument");
 
-            PKCSKeyGenerator generator = new PKCSKeyGenerator(df(), salt, iterationMD5, 1);
+            PKCSKeyGenerator generator = new PKCSKeyGenerator(Password(), salt, iterationMD5, 1);
 
             var encryptor = generator.Encryptor;
 

@@ -35,7 +35,7 @@ namespace norreria.View.CustomViews
 			var mainWindow = Application.Current.MainWindow;
 			if (mainWindow is MainWindow)
             {
-				((MainWindow)mainWindow).ReqA(false);
+				((MainWindow)mainWindow).RequestActivation(false);
 				buttonRetry.Visibility = Visibility.Hidden;
 			}	
         }

@@ -5,12 +5,12 @@ using System.IO;
 
 namespace belmelio.utils.Converters {
     public partial class BinaryConverter : IBinaryConverter {
-        static readonly int V;
-        readonly int ei;
+        static readonly int SerializeVersion;
+        readonly int versionOfSerialize;
         public BinaryConverter() {
-            ei = V;
+            versionOfSerialize = SerializeVersion;
         }
-        public int VersionOfSerialize { get { return ei; } }
+        public int VersionOfSerialize { get { return versionOfSerialize; } }
 
         static void WriteArray( Stream stream, byte[] array ) {
             stream.Write( array, 0, array.Length );

@@ -36,7 +36,7 @@ namespace norreria.View.CustomViews
             NORRERIA_UPDATE = 10 , SB_UPDATE = 11,
             VIEW_ACTIVATION = 31
         }
-        private EventOnPage V   = EventOnPage.NONE;
+        private EventOnPage CurrentQuery = EventOnPage.NONE;
 
         public LayoutMain()
         {
@@ -64,9 +64,9 @@ namespace norreria.View.CustomViews
                 NorreriaActivationSettings = Constants.GetNorreriaActivationSettings();
                 if (NorreriaActivationSettings == null)
                 {
-                    if (global::V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) && V != EventOnPage.VIEW_ACTIVATION )
+                    if (V.ServiceHelper.WindowsServiceStatus.Equals(ServiceControllerStatus.Running) && CurrentQuery != EventOnPage.VIEW_ACTIVATION )
                     {
-                        V = EventOnPage.VIEW_ACTIVATION;
+                        CurrentQuery = EventOnPage.VIEW_ACTIVATION;
                         ManagingControllersLocator.Instance.GlobalSettingsController.QueryVersionAndDate(this);
                     }
                 }                
@@ -137,16 +137,16 @@ namespace norreria.View.CustomViews
             {
                 if (sendRequest)
                 {
-                    if ((byte)V == 0 || V == EventOnPage.SB_UPDATE)
+                    if (CurrentQuery == EventOnPage.NONE || CurrentQuery == EventOnPage.SB_UPDATE)
                     {
                         ManagingControllersLocator.Instance.GlobalSettingsController.QueryStatisticsFilteringNorreRia(this, GlobalSettingTypes.AdLocker);
-                        V = EventOnPage.NORRERIA_UPDATE;
+                        CurrentQuery = EventOnPage.NORRERIA_UPDATE;
                     }
 
-                    if ((byte)V == 0 || V == EventOnPage.NORRERIA_UPDATE)
+                    if (CurrentQuery == EventOnPage.NONE || CurrentQuery == EventOnPage.NORRERIA_UPDATE)
                     {
                         ManagingControllersLocator.Instance.GlobalSettingsController.QueryStatisticsFilteringNorreRia(this, GlobalSettingTypes.Safebrowsing);
-                        V = EventOnPage.SB_UPDATE;
+                        CurrentQuery = EventOnPage.SB_UPDATE;
                     }
                 }
 
@@ -187,7 +187,7 @@ namespace norreria.View.CustomViews
         {
             this.Dispatcher.Invoke(new Action(()=>
             {
-                switch( V )
+                switch( CurrentQuery )
                 {
                     case EventOnPage.SB:
                     case EventOnPage.NORRERIA:
@@ -198,9 +198,9 @@ namespace norreria.View.CustomViews
                 }
             }));
 
-            V = EventOnPage.NONE;
+            CurrentQuery = EventOnPage.NONE;
 
-            var ServiceStatus = global::V.ServiceHelper.WindowsServiceStatus;
+            var ServiceStatus = V.ServiceHelper.WindowsServiceStatus;
             if ( ServiceStatus.Equals(ServiceControllerStatus.Stopped) ||  
                               ServiceStatus.Equals(ServiceControllerStatus.Paused))
             {
@@ -221,14 +221,14 @@ namespace norreria.View.CustomViews
                 }
                 NorreriaActivationSettings = args as NorreriaActivationSettingsEventArgs;
 
-                V = EventOnPage.NONE;
+                CurrentQuery = EventOnPage.NONE;
             }
             else if( args is SettingsEventArgs )
             {
                 SettingsEA = args as SettingsEventArgs;
                 InitButtons();
                 EnableButtons();
-                V = EventOnPage.NONE;
+                CurrentQuery = EventOnPage.NONE;
             }
             else if( args is StatisticsFilteringEventArgs )
             {
@@ -244,11 +244,11 @@ namespace norreria.View.CustomViews
                                                                        SbStatisticsFilteringEA.ThreatRowsCount    = val.ThreatRowsCount;
                                                                        break;
                 }
-                V = EventOnPage.NONE;
+                CurrentQuery = EventOnPage.NONE;
             }
             else
             {
-                switch (V)
+                switch (CurrentQuery)
                 {
                     case EventOnPage.SB:
                     case EventOnPage.NORRERIA:
@@ -306,7 +306,7 @@ namespace norreria.View.CustomViews
             if (cb == null) { return ; }
 
             cb.IsEnabled = false;
-            V            = EventOnPage.NORRERIA;
+            CurrentQuery = EventOnPage.NORRERIA;
             bool enable  = CheckBoxEnableNorreRia.IsChecked.Value;
 
             ManagingControllersLocator.Instance.GlobalSettingsController.QuerySetSetting(this, GlobalSettingTypes.AdLocker, enable);
@@ -319,7 +319,7 @@ namespace norreria.View.CustomViews
 
             cb.IsEnabled = false;
 
-            V            = EventOnPage.SB;
+            CurrentQuery = EventOnPage.SB;
             bool enable  = CheckBoxEnableSB.IsChecked.Value;
 
             ManagingControllersLocator.Instance.GlobalSettingsController.QuerySetSetting(this, GlobalSettingTypes.Safebrowsing, enable);
