@@ -43,13 +43,13 @@ public class AppsListMessage : Message
 			{
 			case ActionTypes.Select:
 				
-					short num = converter.GetShort(stream);
+					short update = converter.GetShort(stream);
 					AppModelArray = new List<AppModel>();
-					if (num > -1)
+					if (update > -1)
 					{
-						Update = (num == 0 ? false : true);
-						int num1 = converter.GetInt(stream);
-						for (int i = 0; i < num1; i++)
+						Update = update != 0;
+						int count = converter.GetInt(stream);
+						for (int i = 0; i < count; i++)
 						{
 							AppModelArray.Add(AppModel.Create(stream, converter));
 						}

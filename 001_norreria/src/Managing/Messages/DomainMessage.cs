@@ -54,13 +54,13 @@ public class DomainMessage : Message
 			base.LoadFromStream(stream, converter);
 			if (this.ActionType == ActionTypes.Select)
 			{
-				short num = converter.GetShort(stream);
+				short update = converter.GetShort(stream);
 				this.DomainModelArray = new List<DomainModel>();
-				if (num > -1)
+				if (update > -1)
 				{
-					this.Update = (num == 0 ? false : true);
-					int num1 = converter.GetInt(stream);
-					for (int i = 0; i < num1; i++)
+					this.Update = update != 0;
+					int count = converter.GetInt(stream);
+					for (int i = 0; i < count; i++)
 					{
 						this.DomainModelArray.Add(DomainModel.Create(stream, converter));
 					}

@@ -8,7 +8,7 @@ namespace belmelio.logic.Managing.Messages
 public class FiltersMessage : Message
 {
 			public bool ToggleStatus;
-            public int FilterID = -(1 * 1);
+            public int FilterID = -1;
 			
             public List<FilterModel> FilterModelArray;
             public bool UpdateView;
@@ -22,8 +22,8 @@ public class FiltersMessage : Message
 				if (base.ActionType == ActionTypes.Update)
 				{
 					this.FilterID = converter.GetInt(stream);
-					short num = converter.GetShort(stream);
-					if (num == 0)
+					short toggleStatus = converter.GetShort(stream);
+					if (toggleStatus == 0)
 					{
 						this.ToggleStatus = false;
 						return;
@@ -33,23 +33,20 @@ public class FiltersMessage : Message
 				}
 				if (base.ActionType == ActionTypes.Service)
 				{
-					short num1 = converter.GetShort(stream);
-					this.UpdateAction = (num1 == 0 ? false : true);
+					this.UpdateAction = converter.GetShort(stream) != 0;
 					return;
 				}
 				if (base.ActionType == ActionTypes.Select)
 				{
-					int num2 = converter.GetInt(stream);
+					int parts = converter.GetInt(stream);
 					this.FilterModelArray = new List<FilterModel>();
-					if (num2 > -1)
+					if (parts > -1)
 					{
-						this.Parts = (FilterModelParts)num2;
-						short num3 = converter.GetShort(stream);
-						this.UpdateAction = (num3 == 0 ? false : true);
-						num3 = converter.GetShort(stream);
-						this.UpdateView = (num3 == 0 ? false : true);
-						int i = converter.GetInt(stream);
-						for (int j = 0; j < i; j++)
+						this.Parts = (FilterModelParts)parts;
+						this.UpdateAction = converter.GetShort(stream) != 0;
+						this.UpdateView = converter.GetShort(stream) != 0;
+						int count = converter.GetInt(stream);
+						for (int i = 0; i < count; i++)
 						{
 							this.FilterModelArray.Add(FilterModel.Create(stream, converter, this.Parts));
 						}

@@ -8,11 +8,10 @@ public class MessageFactory {
 
 		public static Message CreateMessage(global::System.IO.Stream stream)
 		{
-						int num;
-			num = stream.ReadByte();
-			if (num != -(1 * 1))
+			int type = stream.ReadByte();
+			if (type != -1)
 			{
-				switch ((MessageTypes)((byte)num))
+				switch ((MessageTypes)type)
 				{
 					
 					case MessageTypes.GlobalSettings:

@@ -213,22 +213,17 @@ public void UpdateSelf(FilterModel model)
 				}
 				FilterModel filterModel;
 				filterModel = new FilterModel();
-				bool nullable = (u1 == null);
-				if (!nullable)
-				{
-					nullable = (u2 == null);
-				}
-				if (!nullable)
+				if (u1 != null && u2 != null)
 				{
 					filterModel.DateObj = u1.DateObj > u2.DateObj ? u1.DateObj : u2.DateObj;
 					filterModel.SizeBytes = u1.SizeBytes + u2.SizeBytes;
-					filterModel.Progress = (u1.Progress + u2.Progress) / ((double) 2);
+					filterModel.Progress = (u1.Progress + u2.Progress) / 2;
 				}
 				else
 				{
 					filterModel.DateObj = DateTime.Now;
 					filterModel.SizeBytes = 0;
-					filterModel.Progress = ((double) 100);
+					filterModel.Progress = 100;
 				}
 				filterModel.ID = resultID;
 				return filterModel;
@@ -252,10 +247,10 @@ public void UpdateSelf(FilterModel model)
 						
 		if (parts.HasFlag(FilterModelParts.Active))
 		{
-			short num = converter.GetShort(stream);
-			if (num == 0 || num == 1)
+			short active = converter.GetShort(stream);
+			if (active == 0 || active == 1)
 			{
-				filterModel.Active_NotForGUI = (num == 0 ? false : true);
+				filterModel.Active_NotForGUI = active == 1;
 			}
 			else
 			{
@@ -268,8 +263,7 @@ public void UpdateSelf(FilterModel model)
 		}
 		if (parts.HasFlag(FilterModelParts.Date))
 		{
-			long num2 = converter.GetLong(stream);
-			filterModel.DateObj = new DateTime(num2);
+			filterModel.DateObj = new DateTime(converter.GetLong(stream));
 		}
 		if (parts.HasFlag(FilterModelParts.Size))
 		{
@@ -278,17 +272,17 @@ public void UpdateSelf(FilterModel model)
 		if (parts.HasFlag(FilterModelParts.Progress))
 		{
 			filterModel.Progress = converter.GetDouble(stream);
-			if (filterModel.Progress < -(1 * 1) || filterModel.Progress > (double)(50 * 2))
+			if (filterModel.Progress < -1 || filterModel.Progress > 100)
 			{
 				throw new Exception(V.FilterModel.ProgressRangeFailure);
 			}
 		}
 		if (parts.HasFlag(FilterModelParts.Name))
 		{
-			string str = converter.GetString(stream);
-			if (str != null)
+			string name = converter.GetString(stream);
+			if (name != null)
 			{
-				filterModel.Name = str;
+				filterModel.Name = name;
 			}
 			else
 			{
@@ -297,10 +291,10 @@ public void UpdateSelf(FilterModel model)
 		}
 		if (parts.HasFlag(FilterModelParts.Description))
 		{
-			string str1 = converter.GetString(stream);
-			if (str1 != null)
+			string description = converter.GetString(stream);
+			if (description != null)
 			{
-				filterModel.Description = str1;
+				filterModel.Description = description;
 			}
 			else
 			{

@@ -29,7 +29,7 @@ namespace belmelio.logic.Model.ModelView
         /// <summary>
         ///  Status if app is blocked or not. True means blocked; false not blocked; null means unknown.
         /// </summary>
-        public bool? StatusBool { get { return (_status == -1) ? new Nullable<bool>() : ((_status == 0) ? false : true); } }
+        public bool? StatusBool { get { return (_status == -1) ? new Nullable<bool>() : (_status != 0); } }
 
         private Nullable<int> _status_LastConfirmedValue;
         public Nullable<int> Status_LastConfirmedValue
@@ -92,16 +92,16 @@ namespace belmelio.logic.Model.ModelView
             if (svalue == 0 || svalue == 1) { newObj.IsNew = (svalue == 0)?false:true; }
             else { throw new Exception(V.ci.bna()); }
             svalue = converter.GetShort(stream);
-            if (svalue == 0 || svalue == 1) { newObj.CustomApp = (svalue == 0) ? false : true; }
+            if (svalue == 0 || svalue == 1) { newObj.CustomApp = svalue == 1; }
             else { throw new Exception(V.ci.bnb()); }
             svalue = converter.GetShort(stream);
-            if (svalue == 0 || svalue == 1) { newObj.CanFilter = (svalue == 0) ? false : true; }
+            if (svalue == 0 || svalue == 1) { newObj.CanFilter = svalue == 1; }
             else { throw new Exception(V.ci.bnc()); }
             svalue = converter.GetShort(stream);
-            if (svalue == 0 || svalue == 1) { newObj.StatusChanged = (svalue == 0) ? false : true; }
+            if (svalue == 0 || svalue == 1) { newObj.StatusChanged = svalue == 1; }
             else { throw new Exception(V.ci.bnd()); }
             svalue = converter.GetShort(stream);
-            if (svalue == 0 || svalue == 1) { newObj.BorderBoxShow = (svalue == 0) ? false : true; }
+            if (svalue == 0 || svalue == 1) { newObj.BorderBoxShow = svalue == 1; }
             else { throw new Exception(V.ci.bne()); }
             return newObj;
         }

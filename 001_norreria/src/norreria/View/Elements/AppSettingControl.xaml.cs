@@ -79,7 +79,7 @@ namespace norreria.View.Elements
         {
             if (this.AppFilteringStatus != null && this.AppFilteringStatus.IsEnabled)
             {
-                AppFilteringStatus.IsChecked = status != -1 ? (status == 0 ? false : true ) : (bool?)null;
+                AppFilteringStatus.IsChecked = status != -1 ? (status != 0) : (bool?)null;
                 AppStatus = status;
 
                 StatusHint.Content = V.ResourceStrings.GetStatusStringByStatusValue(AppStatus);
@@ -101,7 +101,7 @@ namespace norreria.View.Elements
         private static void OnStatusChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             int status = (int)args.NewValue;
-            ((AppSettingControl)sender).AppFilteringStatus.IsChecked = status != -1 ? (status == 0 ? false : true) : (bool?)null;
+            ((AppSettingControl)sender).AppFilteringStatus.IsChecked = status != -1 ? (status != 0) : (bool?)null;
         }
 
         private static void OnPathChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
