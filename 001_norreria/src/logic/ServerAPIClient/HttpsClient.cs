@@ -57,7 +57,7 @@ namespace belmelio.logic.ServerAPIClient
                 {
                     exception.Response.Close();
                 }
-                catch (System.Exception error) { }
+                catch (System.Exception) { }
 
                 return new System.Tuple<int, byte[]>((int)statusCode, resultStream.ToArray());
             }

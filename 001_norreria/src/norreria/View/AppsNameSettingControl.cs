@@ -99,7 +99,6 @@ namespace norreria.View.Elements  {
         }
         private void Click_AddCustomApp(object sender, RoutedEventArgs args)
         {
-            bool isAppAdd = true;
             try
             {
                 DisableButtons();
@@ -121,7 +120,6 @@ namespace norreria.View.Elements  {
 
                         if (!check)
                         {
-                            isAppAdd = false;
                             Windows.WinError.ShowError(System.Windows.Application.Current.MainWindow, V.ci.bkh());
                             EnableButtons();
                         }
@@ -142,7 +140,6 @@ namespace norreria.View.Elements  {
             }
             catch (Exception ex)
             {
-                isAppAdd = false;
                 Windows.WinError.ShowError(System.Windows.Application.Current.MainWindow, ex.Message);
             }
             finally

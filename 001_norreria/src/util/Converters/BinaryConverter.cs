@@ -254,7 +254,7 @@ namespace belmelio.utils.Converters {
                 val = val.Substring( 0, 251 ) + "...";
             if(val != null) {
                 if(val == "")
-                    PutByte( stream, (byte) 1 );
+                    PutByte( stream, 1 );
                 else {
                     var buf = Encoding.ASCII.GetBytes( val );
                     PutByte( stream, (byte) (buf.Length + 1) );
@@ -262,7 +262,7 @@ namespace belmelio.utils.Converters {
                 }
             }
             else
-                PutByte( stream, (byte) 0 );
+                PutByte( stream, 0 );
         }
         public string GetStringASCII_ByteLen( Stream stream ) {
             int len = GetByte( stream );

@@ -382,8 +382,7 @@ namespace norreria.View.CustomViews
             var st = sender as StackPanel;
             if (st != null)
             {
-                var cm = new ContextMenu();
-                cm = this.FindResource(RES_MENU_CONTEXT_CLEAR_STATISTICS) as ContextMenu;
+                var cm = this.FindResource(RES_MENU_CONTEXT_CLEAR_STATISTICS) as ContextMenu;
                 if ( cm == null )
                 {
                     return;

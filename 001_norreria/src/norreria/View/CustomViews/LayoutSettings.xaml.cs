@@ -180,10 +180,10 @@ namespace norreria.View.CustomViews
                     FiltersStatusRefresher.Stop();
                     FiltersStatusRefresher = null;
                 }
-                Task.Run((Action)(delegate
+                Task.Run(delegate
                 {
                     Application.Current.Dispatcher.Invoke((Action)delegate { this.ScrollViewerFilters.ScrollToHome(); });
-                }));
+                });
 
                 if (CurrentQuery != EventOnPage.LOAD_FILTERS)
                 {
@@ -246,41 +246,41 @@ namespace norreria.View.CustomViews
 
         private void DisableFiltersUpdateButtons()
         {
-            Dispatcher.Invoke((Action)(delegate {
+            Dispatcher.Invoke(delegate {
                                            buttonUpdate.IsEnabled = false;
-                                       }));
+                                       });
         }
 
         private void EnableFiltersUpdateButtons()
         {
-            Dispatcher.Invoke((Action)(delegate {
+            Dispatcher.Invoke(delegate {
                                            buttonUpdate.IsEnabled = true;
-                                       }));
+                                       });
         }
 
 
         private void DisableSettingsButtons()
         {
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxhttpsfiltering.IsEnabled = false;
                                                checkBoxdnsfiltering.IsEnabled = false;
                                                checkBoxfilterevcertificat.IsEnabled = false;
                                                checkBoxEnableAutoUpdate.IsEnabled = false;
                                                checkBoxEnableAutoStart.IsEnabled = false;
-                                           }));
+                                           });
         }
 
         private void EnableSettingsButtons()
         {
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxhttpsfiltering.IsEnabled = true;
                                                checkBoxdnsfiltering.IsEnabled = true;
                                                checkBoxfilterevcertificat.IsEnabled = true;
                                                checkBoxEnableAutoUpdate.IsEnabled = true;
                                                checkBoxEnableAutoStart.IsEnabled = true;
-                                           }));
+                                           });
         }
         /// <param name="withStartUpdate"> true - запускает сразу обновление</param>
         public void ActivateUpdateTab(bool withStartUpdate = false, bool withUseTabIndex = true)
@@ -413,11 +413,11 @@ namespace norreria.View.CustomViews
                 {
                     if (FiltersSTSafebrowsing == null) FiltersSTSafebrowsing = new List<FilterModel>();
 
-                    Dispatcher.Invoke((Action)(delegate
+                    Dispatcher.Invoke(delegate
                                                    {
                                                        this.ItemsControlFilters.ItemsSource = FiltersSTSafebrowsing;
                                                        this.ItemsControlFilters.Items.Refresh();
-                                                   }));
+                                                   });
 
                     if (FiltersStatusRefresher != null)
                     {
@@ -476,7 +476,7 @@ namespace norreria.View.CustomViews
                         filter.Name = names[0];
                         filter.Description = names[1];
                     }
-                    Dispatcher.Invoke((Action)RefreshFiltersList);
+                    Dispatcher.Invoke(RefreshFiltersList);
                     if (args.UpdateAction)
                         StartFiltersStatusRefresher();
                     else if (CurrentQuery != EventOnPage.START_FILTERS_UPDATE)
@@ -516,8 +516,8 @@ namespace norreria.View.CustomViews
                         FiltersStatusRefresher.Stop();
                         FiltersStatusRefresher = null;
                     }
-                    Dispatcher.Invoke((Action)RefreshFiltersAfterUpdate);
-                    Dispatcher.Invoke((Action)ShowUpdateFiltersCompletedDialog);
+                    Dispatcher.Invoke(RefreshFiltersAfterUpdate);
+                    Dispatcher.Invoke(ShowUpdateFiltersCompletedDialog);
                     callBackOnUpdateFinish?.Invoke();
                     InitUpdates();
                     break;
@@ -555,7 +555,7 @@ namespace norreria.View.CustomViews
         private void setNorreriaActivationSettingsEventArgs(EventArgs args)
         {
             argsNorreriaActivationSettings = args as NorreriaActivationSettingsEventArgs;
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
                                            {
                                                setLicFields();
 
@@ -563,7 +563,7 @@ namespace norreria.View.CustomViews
                                                {
                                                    buttonRegistration.Visibility = System.Windows.Visibility.Collapsed;
                                                }
-                                           }));
+                                           });
         }
 
 
@@ -616,7 +616,7 @@ namespace norreria.View.CustomViews
             InitCheckBoxEnableAutoUpdate();
             InitCheckBoxEnableAutoStart();
 
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                 switch (tabIndexSelect)
                 {
@@ -633,7 +633,7 @@ namespace norreria.View.CustomViews
                         break;
                 }
                 ItemsControlFilters.Items.Refresh();
-            }));
+            });
             EnableSettingsButtons();
         }
 
@@ -657,7 +657,6 @@ namespace norreria.View.CustomViews
             if (!loaded) return;
 
             var combo = sender as ComboBox;
-            int selectedIndexComboBoxLanguage = combo.SelectedIndex;
             string s = ((ComboBoxItem)combo.SelectedItem).Tag as string;
             if (string.IsNullOrEmpty(s))
                 s = V.Languages.Instance().LanguageSystem;
@@ -739,11 +738,11 @@ namespace norreria.View.CustomViews
                         FiltersStatusRefresher.Stop();
                         FiltersStatusRefresher = null;
                     }
-                    Dispatcher.Invoke((Action)(delegate
+                    Dispatcher.Invoke(delegate
                                                    { 
                                                        this.ItemsControlFilters.ItemsSource = FiltersSTSafebrowsing;
                                                        this.ItemsControlFilters.Items.Refresh();
-                    }));
+                    });
                     break;
                 }
                 case 2:
@@ -753,11 +752,11 @@ namespace norreria.View.CustomViews
                         FiltersStatusRefresher.Stop();
                         FiltersStatusRefresher = null;
                     }
-                    Dispatcher.Invoke((Action)(delegate
+                    Dispatcher.Invoke(delegate
                                                    {
                                                        this.ItemsControlFilters.ItemsSource = FiltersSTSafebrowsing;
                                                        this.ItemsControlFilters.Items.Refresh();
-                                                   }));
+                                                   });
                     break;
                 }
                 case 3:
@@ -767,11 +766,11 @@ namespace norreria.View.CustomViews
                         FiltersStatusRefresher.Stop();
                         FiltersStatusRefresher = null;
                     }
-                    Dispatcher.Invoke((Action)(delegate
+                    Dispatcher.Invoke(delegate
                                                    {
                                                        this.ItemsControlFilters.ItemsSource = FiltersSTSafebrowsing;
                                                        this.ItemsControlFilters.Items.Refresh();
-                                                   }));
+                                                   });
                     break;
                 }
                 case 1:
@@ -785,11 +784,11 @@ namespace norreria.View.CustomViews
                         FiltersStatusRefresher.Stop();
                         FiltersStatusRefresher = null;
                     }
-                    Dispatcher.Invoke((Action)(delegate
+                    Dispatcher.Invoke(delegate
                                                    {
                                                        this.ItemsControlFilters.ItemsSource = FiltersSTSafebrowsing;
                                                        this.ItemsControlFilters.Items.Refresh();
-                                                   }));
+                                                   });
                     break;
                 }
             }
@@ -810,10 +809,10 @@ namespace norreria.View.CustomViews
         {
             var HTTPSFilter = (argsSettings.Settings & 0x000080) != 0;
 
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxhttpsfiltering.IsChecked = HTTPSFilter;
-                                           }));
+                                           });
         }
 
         private void DNSFilter_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -835,10 +834,10 @@ namespace norreria.View.CustomViews
         {
             var DNSFilter = (argsSettings.Settings & 0x000800) != 0;
 
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxdnsfiltering.IsChecked = DNSFilter;
-                                           }));
+                                           });
         }
 
         private void FilterEvCertificat_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -860,10 +859,10 @@ namespace norreria.View.CustomViews
         {
             var EvCertificatFilter = (argsSettings.Settings & 0x004000) != 0;
 
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxfilterevcertificat.IsChecked = EvCertificatFilter;
-                                           }));
+                                           });
         }
 
         private void checkBoxEnableAutoUpdate_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -884,10 +883,10 @@ namespace norreria.View.CustomViews
         {
             var EnableAutoUpdate = (argsSettings.Settings & 0x000100) != 0;
 
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxEnableAutoUpdate.IsChecked = EnableAutoUpdate;
-                                           }));
+                                           });
         }
 
         private void checkBoxEnableAutoStart_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -907,10 +906,10 @@ namespace norreria.View.CustomViews
         private void InitCheckBoxEnableAutoStart()
         {
             var EnableAutoStart = (argsSettings.Settings & 0x000200) != 0;
-            Dispatcher.Invoke((Action)(delegate
+            Dispatcher.Invoke(delegate
                                            {
                                                checkBoxEnableAutoStart.IsChecked = EnableAutoStart;
-                                           }));
+                                           });
         }
 
         private enum EventOnPage : byte

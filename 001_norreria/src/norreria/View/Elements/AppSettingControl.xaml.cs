@@ -112,7 +112,7 @@ namespace norreria.View.Elements
                 // 获取图标
                 if (userControl.AppExePath != null && File.Exists(userControl.AppExePath))
                 {
-                    Task.Run((System.Action)(() =>
+                    Task.Run(() =>
                     {
                         userControl.Dispatcher.Invoke(() =>
                         {
@@ -121,20 +121,20 @@ namespace norreria.View.Elements
                                 MemoryStream memoryStream = new MemoryStream();
                                 using (Icon icon = Icon.ExtractAssociatedIcon(userControl.AppExePath))
                                 using (Bitmap bitmap = icon.ToBitmap())
-                                    bitmap.Save((Stream)memoryStream, ImageFormat.Png);
+                                    bitmap.Save(memoryStream, ImageFormat.Png);
                                 memoryStream.Seek(0L, SeekOrigin.Begin);
                                 BitmapImage bitmapImage = new BitmapImage();
                                 bitmapImage.BeginInit();
-                                bitmapImage.StreamSource = (Stream)memoryStream;
+                                bitmapImage.StreamSource = memoryStream;
                                 bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                                 bitmapImage.EndInit();
-                                userControl.AppIcon.Source = (System.Windows.Media.ImageSource)bitmapImage;
+                                userControl.AppIcon.Source = bitmapImage;
                             }
                             catch (Exception ex)
                             {
                             }
                         });
-                    }));
+                    });
                 }
             }));
         }

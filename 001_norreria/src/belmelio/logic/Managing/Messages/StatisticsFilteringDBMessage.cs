@@ -66,7 +66,7 @@ namespace belmelio.logic.Managing.Messages
                 {               
                     case (short)GlobalSettingTypes.AllTraffic:
                         {
-                            if (converter.GetShort(stream) == (short)2)
+                            if (converter.GetShort(stream) == 2)
                             {
                                 ulong trafRes = converter.GetULong(stream);
                                 ulong blockRes = converter.GetULong(stream);
@@ -78,7 +78,7 @@ namespace belmelio.logic.Managing.Messages
 
                     case (short)GlobalSettingTypes.AllTrafModel:
                         {
-                            if (converter.GetShort(stream) == (short)2)
+                            if (converter.GetShort(stream) == 2)
                             {
                                 int rowsCount = converter.GetInt(stream);
                                 int threatRowsCount = converter.GetInt(stream);
@@ -131,7 +131,7 @@ namespace belmelio.logic.Managing.Messages
                                     ulong byte_parce_blocked = 0;
                                     ulong byte_blocked = 0;
 
-                                    if (arrayValues_Count == (short)2)
+                                    if (arrayValues_Count == 2)
                                     {
                                         byte_parce_blocked = converter.GetULong(stream);
                                         byte_blocked = converter.GetULong(stream);
