@@ -145,14 +145,13 @@ namespace norreria.Logic
             }
         }
 
-        private static readonly string guard2 = Strs.SET_OF_CURRENCIES_TAG;
         private static List<string> _currenciesList = null;
         private static readonly object ListLocker = new object();
         private static string findCurrencyByName(XmlNodeList nodes)
         {
             foreach (XmlNode node in nodes)
             {
-                if (node.Name == guard2)
+                if (node.Name == Strs.SET_OF_CURRENCIES_TAG)
                 {
                     return node.InnerText;
                 }

@@ -885,11 +885,11 @@ namespace norreria
 			var newLayout = new LayoutActivating();
 			if (_IS_BACKGROUND_BLURED)
 			{
-				System.Drawing.Bitmap snapdrag = renderToBmp();
-				snapdrag =
+				System.Drawing.Bitmap snapshot = renderToBmp();
+				snapshot =
 
-				GuiUtils.Blur(snapdrag, 2);
-				var imageSrc = ToWpfBitmap(snapdrag);
+				GuiUtils.Blur(snapshot, 2);
+				var imageSrc = ToWpfBitmap(snapshot);
 				newLayout.Background = new ImageBrush(imageSrc);
 			}
 			else
@@ -909,11 +909,11 @@ namespace norreria
 
 			if (_IS_BACKGROUND_BLURED)
 			{
-				System.Drawing.Bitmap snapdrag = renderToBmp();
-				snapdrag =
+				System.Drawing.Bitmap snapshot = renderToBmp();
+				snapshot =
 
-				GuiUtils.Blur(snapdrag, 2);
-				var imageSrc = ToWpfBitmap(snapdrag);
+				GuiUtils.Blur(snapshot, 2);
+				var imageSrc = ToWpfBitmap(snapshot);
 				newLayout.Background = new ImageBrush(imageSrc);
 			}
 			else
@@ -931,11 +931,11 @@ namespace norreria
 
 			if (_IS_BACKGROUND_BLURED)
 			{
-				System.Drawing.Bitmap snapdrag = renderToBmp();
-				snapdrag =
+				System.Drawing.Bitmap snapshot = renderToBmp();
+				snapshot =
 
-				GuiUtils.Blur(snapdrag, 2);
-				var imageSrc = ToWpfBitmap(snapdrag);
+				GuiUtils.Blur(snapshot, 2);
+				var imageSrc = ToWpfBitmap(snapshot);
 				newLayout.Background = new ImageBrush(imageSrc);
 			}
 			else
@@ -953,11 +953,11 @@ namespace norreria
 
 			if (_IS_BACKGROUND_BLURED)
 			{
-				System.Drawing.Bitmap snapdrag = renderToBmp();
-				snapdrag =
+				System.Drawing.Bitmap snapshot = renderToBmp();
+				snapshot =
 
-				GuiUtils.Blur(snapdrag, 2);
-				var imageSrc = ToWpfBitmap(snapdrag);
+				GuiUtils.Blur(snapshot, 2);
+				var imageSrc = ToWpfBitmap(snapshot);
 				newLayout.Background = new ImageBrush(imageSrc);
 			}
 			else

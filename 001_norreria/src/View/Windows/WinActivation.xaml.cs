@@ -79,14 +79,14 @@ namespace norreria.View.Windows
             {
                 try
                 {
-                    var aargs = (ManagingEventArgs.ActivationEventArgs)args;
+                    var activationArgs = (ManagingEventArgs.ActivationEventArgs)args;
                     ManagingControllersLocator.Instance.GlobalSettingsController.QueryVersionAndDate(this);
 
                     Dispatcher.Invoke(() =>
                     {
                         buttonActivate.IsEnabled = true;
 
-                        if (aargs.ServerResponseHttpStatus == 200)
+                        if (activationArgs.ServerResponseHttpStatus == 200)
                         {
                             //all ok close activation dialog
                             Close();
@@ -97,7 +97,7 @@ namespace norreria.View.Windows
                         else
                         {
                             //show error message
-                            var code = getTextForResponseCode(aargs.ServerResponseHttpStatus);
+                            var code = getTextForResponseCode(activationArgs.ServerResponseHttpStatus);
                             this.hint.Text = code;
                         }
                     });

@@ -224,13 +224,11 @@ namespace norreria.View.Elements  {
                             {
                                 foreach (AppModel a in appsModelList)
                                 {
-                                    int? value1 = a.Status_LastConfirmedValue;
-                                    if (value1.HasValue)
+                                    int? lastConfirmedStatus = a.Status_LastConfirmedValue;
+                                    if (lastConfirmedStatus.HasValue)
                                     {
-                                        value1 = a.Status_LastConfirmedValue;
-                                        int lastStatus = value1.Value;
-                                        value1 = null;
-                                        a.Status_LastConfirmedValue = value1;
+                                        int lastStatus = lastConfirmedStatus.Value;
+                                        a.Status_LastConfirmedValue = null;
                                         a.StatusInt_NotForGUI = lastStatus;
                                         a.StatusString = V.ResourceStrings.GetStatusStringByStatusValue(a.StatusInt);
                                     }

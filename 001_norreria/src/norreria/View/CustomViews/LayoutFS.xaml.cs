@@ -241,7 +241,7 @@ namespace norreria.View.CustomViews
         /// <summary>
         ///     Перевод ListView => DataTable
         /// </summary>
-        private DataTable ToDataTable1<T>(IList<T> data)
+        private DataTable ToDataTable<T>(IList<T> data)
         {
             PropertyDescriptorCollection properties =
                 TypeDescriptor.GetProperties(typeof (T));
@@ -271,13 +271,13 @@ namespace norreria.View.CustomViews
                 try
                 {
                     var classData = lvw.ItemsSource as ObservableCollection<ClassTable>;
-                    var classData_2 = new List<ClassTable>();
+                    var rows = new List<ClassTable>();
                     foreach (ClassTable s in classData)
                     {
-                        classData_2.Add(s);
+                        rows.Add(s);
                     }
 
-                    dt = ToDataTable1(classData_2);
+                    dt = ToDataTable(rows);
                 }
                 catch (Exception ex)
                 {
@@ -368,8 +368,8 @@ namespace norreria.View.CustomViews
         {
             if (e.Key == Key.S && Keyboard.Modifiers == ModifierKeys.Control)
             {
-                DataTable dt_1 = ConvertListViewToDatatable(FilteringStatisticsBlockedList);
-                if (dt_1 != null)
+                DataTable dataTable = ConvertListViewToDatatable(FilteringStatisticsBlockedList);
+                if (dataTable != null)
                 {
                     var dlg = new SaveFileDialog();
                     dlg.FileName = V.ci.bhn();
@@ -381,7 +381,7 @@ namespace norreria.View.CustomViews
                         string filename = dlg.FileName;
                         try
                         {
-                            ExportToExcel(dt_1, filename);
+                            ExportToExcel(dataTable, filename);
                         }
                         catch (Exception ex)
                         {

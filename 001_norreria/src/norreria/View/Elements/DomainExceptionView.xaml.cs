@@ -52,15 +52,15 @@ namespace norreria.View.Elements
 
         void hyperLinkAdlockerLinkBack_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            var tmp = (this.parent) as LayoutNorreria;
-            if (tmp != null)
+            var layoutNorreria = (this.parent) as LayoutNorreria;
+            if (layoutNorreria != null)
             {
-                tmp.GetInnerMainLayoutBack();
+                layoutNorreria.GetInnerMainLayoutBack();
             }
-            var tmp2 = (this.parent) as LayoutSettings;
-            if (tmp2 != null)
+            var layoutSettings = (this.parent) as LayoutSettings;
+            if (layoutSettings != null)
             {
-                tmp2.GetInnerMainLayoutBack();
+                layoutSettings.GetInnerMainLayoutBack();
             }
         }
 
@@ -294,15 +294,15 @@ namespace norreria.View.Elements
 
         private void buttonBackClick(object sender, RoutedEventArgs e)
         {
-            var tmp = (this.parent) as LayoutNorreria;
-            if (tmp != null)
+            var layoutNorreria = (this.parent) as LayoutNorreria;
+            if (layoutNorreria != null)
             {
-                tmp.GetInnerMainLayoutBack();
+                layoutNorreria.GetInnerMainLayoutBack();
             }
-            var tmp2 = (this.parent) as LayoutSettings;
-            if (tmp2 != null)
+            var layoutSettings = (this.parent) as LayoutSettings;
+            if (layoutSettings != null)
             {
-                tmp2.GetInnerMainLayoutBack();
+                layoutSettings.GetInnerMainLayoutBack();
             }
         }
 
