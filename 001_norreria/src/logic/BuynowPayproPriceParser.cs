@@ -241,7 +241,6 @@ namespace norreria.Logic
                         listener.PriceNotReceivedOneYear(Strs.FAIL_GETTING_PRICE_ERROR);
                         return;
                     }
-                    html.IndexOf(INNER_DIV_TAG);
                     string price = findPriceStr(html);
                     listener.PriceReceivedOneYear(price);
                 }
@@ -272,7 +271,6 @@ namespace norreria.Logic
                         listener.PriceNotReceivedLifeTime(Strs.FAIL_GETTING_PRICE_ERROR);
                         return;
                     }
-                    html.IndexOf(INNER_DIV_TAG);
                     string price = findPriceStr(html);
                     listener.PriceReceivedLifeTime(price);
                 }

@@ -21,6 +21,7 @@ using belmelio.logic.Managing;
 using belmelio.logic.Model.Enums;
 
 using belmelio.utils.Converters;
+using static belmelio.utils.Constants;
 
 namespace norreria.View.CustomViews
 {
@@ -41,7 +42,7 @@ namespace norreria.View.CustomViews
 
         private EventOnPage _eventOnPage;
 
-        SettingsEventArgs garbageSet = new SettingsEventArgs();
+        SettingsEventArgs settings = new SettingsEventArgs();
         private StatisticsFilteringEventArgs traffStat = new StatisticsFilteringEventArgs();
 
         private static readonly int ANIMATION_DURATION = 100; //Milliseconds
@@ -82,7 +83,7 @@ namespace norreria.View.CustomViews
 
         private void InitAdLockerButton()
         {
-            bool enable_norreria = (garbageSet.Settings & 2L) != 0L;
+            bool enable_norreria = (settings.Settings & (long)SettingsEnum.ADLOCKER) != 0;
 
             Dispatcher.Invoke(() =>
             {
@@ -170,7 +171,7 @@ namespace norreria.View.CustomViews
         {
             if(args is SettingsEventArgs)
             {
-                garbageSet = (SettingsEventArgs) args;
+                settings = (SettingsEventArgs) args;
                 InitButtons();
                 EnableButtons();
                 _eventOnPage = EventOnPage.NONE;
