@@ -182,7 +182,7 @@ namespace norreria.View.CustomViews
                 }
                 Task.Run(delegate
                 {
-                    Application.Current.Dispatcher.Invoke((Action)delegate { this.ScrollViewerFilters.ScrollToHome(); });
+                    Application.Current.Dispatcher.Invoke(delegate { this.ScrollViewerFilters.ScrollToHome(); });
                 });
 
                 if (CurrentQuery != EventOnPage.LOAD_FILTERS)
