@@ -7,13 +7,13 @@ namespace belmelio.logic.Managing.Client
 {
     public class ManagingClient
     {
-        private static ManagingClient Instancee = new ManagingClient();
+        private static ManagingClient instance = new ManagingClient();
 
         public static ManagingClient Instance
         {
             get
             {
-                return Instancee;
+                return instance;
             }
         }
             
