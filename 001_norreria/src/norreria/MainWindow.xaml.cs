@@ -109,7 +109,7 @@ namespace norreria
 
 				if (!_status)
 				{
-					RequestActivation(true);
+					ReqA(true);
 				}
 
 				_status = false;
@@ -801,7 +801,7 @@ namespace norreria
 				if (_norreriaSettingsEA == null)
 				{
 					if (_serverAPIResponseCode == 0)
-						RequestActivation(false);
+						ReqA(false);
 
 					return MainWindowUIModes.Activating;
 				}
@@ -848,7 +848,7 @@ namespace norreria
 		/// The activation request: the key of the licence file, empty for the free activation, and the screen size.
 		/// </summary>
 		/// <param name="periodic">true for the repeated check of a running app; otherwise the answer is awaited.</param>
-		public void RequestActivation(bool periodic)
+		public void ReqA(bool periodic)
 		{
 			if (!periodic)
 			{

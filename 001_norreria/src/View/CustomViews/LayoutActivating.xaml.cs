@@ -35,7 +35,7 @@ namespace norreria.View.CustomViews
 			var mainWindow = Application.Current.MainWindow;
 			if (mainWindow is MainWindow)
             {
-				((MainWindow)mainWindow).RequestActivation(false);
+				((MainWindow)mainWindow).ReqA(false);
 				buttonRetry.Visibility = Visibility.Hidden;
 			}	
         }

@@ -79,14 +79,14 @@ namespace norreria.View.Windows
             {
                 try
                 {
-                    var activationArgs = (ManagingEventArgs.ActivationEventArgs)args;
+                    var aargs = (ManagingEventArgs.ActivationEventArgs)args;
                     ManagingControllersLocator.Instance.GlobalSettingsController.QueryVersionAndDate(this);
 
                     Dispatcher.Invoke(() =>
                     {
                         buttonActivate.IsEnabled = true;
 
-                        if (activationArgs.ServerResponseHttpStatus == 200)
+                        if (aargs.ServerResponseHttpStatus == 200)
                         {
                             //all ok close activation dialog
                             Close();
@@ -97,7 +97,7 @@ namespace norreria.View.Windows
                         else
                         {
                             //show error message
-                            var code = getTextForResponseCode(activationArgs.ServerResponseHttpStatus);
+                            var code = getTextForResponseCode(aargs.ServerResponseHttpStatus);
                             this.hint.Text = code;
                         }
                     });
